@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty type that only inherits HighlightableObject.
+/// </summary>
+public class Task : HighlightableObject
+{
+	
+}

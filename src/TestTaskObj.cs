@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to TaskObject.
+/// </summary>
+public class TestTaskObj : TaskObject
+{
+
+}
