@@ -9,5 +9,7 @@ public enum TaskMode
     Dig,
     Repair,
     Scaling,
-    Click
+    Click,
+    Create,
+    ReplaceParent
 }

@@ -9,5 +9,6 @@ public enum TaskPhase
     PreBlast,
     PostBlast,
     Explosion,
-    Completed
+    Completed,
+    Digging
 }

@@ -1,0 +1,100 @@
+// A stand-in of the Unity engine API: a navigation agent with no navmesh. While enabled and not
+// stopped it drives its object straight toward its destination.
+using System.Collections.Generic;
+
+namespace UnityEngine.AI
+{
+    public class NavMeshAgent : Behaviour
+    {
+        public float speed = 3.5f;
+        public float acceleration = 8f;
+        public float stoppingDistance;
+        public bool isStopped;
+        public bool updatePosition = true;
+        public bool updateRotation = true;
+        public Vector3 velocity;
+        public Vector3 nextPosition;
+        private Vector3? target;
+
+        public Vector3 destination
+        {
+            get => target ?? transform.position;
+            set => SetDestination(value);
+        }
+
+        public bool hasPath => target != null;
+
+        public float remainingDistance => target == null ? 0 : Vector3.Distance(Position, target.Value);
+
+        private Vector3 Position => updatePosition ? transform.position : nextPosition;
+
+        public bool SetDestination(Vector3 point)
+        {
+            if (!isActiveAndEnabled)
+            {
+                return false;
+            }
+            if (target == null && !updatePosition)
+            {
+                nextPosition = transform.position;
+            }
+            target = point;
+            return true;
+        }
+
+        public bool Warp(Vector3 newPosition)
+        {
+            transform.position = newPosition;
+            nextPosition = newPosition;
+            velocity = Vector3.zero;
+            return true;
+        }
+
+        private void OnDisable()
+        {
+            target = null;
+            velocity = Vector3.zero;
+        }
+
+        internal static void StepAll(float dt)
+        {
+            foreach (Object o in Host.SceneObjects(typeof(NavMeshAgent)))
+            {
+                NavMeshAgent agent = (NavMeshAgent)o;
+                if (agent.isActiveAndEnabled && dt > 0)
+                {
+                    agent.Step(dt);
+                }
+            }
+        }
+
+        private void Step(float dt)
+        {
+            Vector3 position = Position;
+            Vector3 wanted = Vector3.zero;
+            if (target != null && !isStopped)
+            {
+                Vector3 toTarget = target.Value - position;
+                toTarget.y = 0;
+                float distance = toTarget.magnitude;
+                if (distance > System.Math.Max(stoppingDistance, 0.05f))
+                {
+                    // Never more than the rest of the way in one step, so it arrives without
+                    // overshooting.
+                    wanted = toTarget / distance * System.Math.Min(speed, distance / dt);
+                }
+            }
+            velocity = Vector3.MoveTowards(velocity, wanted, acceleration * dt);
+            position += velocity * dt;
+            if (updatePosition)
+            {
+                transform.position = position;
+            }
+            nextPosition = position;
+            if (updateRotation && velocity.magnitude > 0.1f)
+            {
+                transform.rotation = Quaternion.LookRotation(new Vector3(velocity.x, 0, velocity.z));
+            }
+        }
+    }
+}
