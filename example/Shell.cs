@@ -1,0 +1,326 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+
+/// <summary>
+/// The host's part: starts the game at the main menu and turns each typed command into mouse and
+/// key input and frames of the player loop, or prints the screen.
+/// </summary>
+public class Shell
+{
+    public static Shell Start(int? seed, string dataFolder)
+    {
+        Host.Reset();
+        Application.persistentDataPath = dataFolder;
+        Application.version = typeof(MainMenu).Assembly.GetName().Version.ToString(3);
+        if (seed != null)
+        {
+            UnityEngine.Random.InitState(seed.Value);
+        }
+        Host.AddScene("MainMenu", MainMenuScene.Create);
+        Host.AddScene("MainScene", MainScene.Create);
+        Host.LoadScene("MainMenu");
+        Host.Frame();
+        return new Shell();
+    }
+
+    public bool Done => Host.QuitRequested;
+
+    /// <summary>Runs one command; returns what it prints.</summary>
+    public string Execute(string line)
+    {
+        List<string> words = Split(line);
+        if (words.Count == 0)
+        {
+            return "";
+        }
+        string Arg(int i) => i < words.Count ? words[i] : throw new ArgumentException("usage: see the README");
+        float Number(int i) => float.Parse(Arg(i), CultureInfo.InvariantCulture);
+        try
+        {
+            switch (words[0])
+            {
+                case "wait":
+                    Host.Run(Number(1));
+                    return "";
+                case "look":
+                    return Look();
+                case "click":
+                    Click(Arg(1), 0);
+                    return "";
+                case "rclick":
+                    Click(Arg(1), 1);
+                    return "";
+                case "move":
+                    Input.SetPointer(Locate(Arg(1)));
+                    Host.Frame();
+                    return "";
+                case "drag":
+                    Drag(Arg(1), Arg(2));
+                    return "";
+                case "key":
+                    Key(Arg(1), Number(2));
+                    return "";
+                case "scroll":
+                    Input.Scroll(Number(1));
+                    Host.Frame();
+                    return "";
+                case "set":
+                    SetControl(Arg(1), Arg(2));
+                    Host.Frame();
+                    return "";
+                case "quit":
+                    Application.Quit();
+                    return "";
+                default:
+                    return "Unknown command: " + words[0];
+            }
+        }
+        catch (ArgumentException e)
+        {
+            return e.Message;
+        }
+    }
+
+    private static List<string> Split(string line)
+    {
+        List<string> words = new List<string>();
+        StringBuilder word = null;
+        bool quoted = false;
+        foreach (char c in line.Trim())
+        {
+            if (c == '"')
+            {
+                quoted = !quoted;
+                word ??= new StringBuilder();
+            }
+            else if (char.IsWhiteSpace(c) && !quoted)
+            {
+                if (word != null)
+                {
+                    words.Add(word.ToString());
+                }
+                word = null;
+            }
+            else
+            {
+                (word ??= new StringBuilder()).Append(c);
+            }
+        }
+        if (word != null)
+        {
+            words.Add(word.ToString());
+        }
+        return words;
+    }
+
+    /// <summary>An object by its name, or a UI text shown on screen.</summary>
+    private static GameObject Find(string name)
+    {
+        List<GameObject> shown = Host.Hierarchy().ToList();
+        GameObject found = shown.FirstOrDefault(go => go.name == name);
+        if (found == null)
+        {
+            found = shown.FirstOrDefault(go => go.GetComponent<Text>() is Text t && t.enabled && t.text == name);
+        }
+        return found ?? throw new ArgumentException("Nothing called " + name + " is shown");
+    }
+
+    /// <summary>Where on screen the pointer goes to reach the object.</summary>
+    private static Vector2 Locate(string name)
+    {
+        GameObject go = Find(name);
+        if (go.transform is RectTransform rect)
+        {
+            return rect.position;
+        }
+        Collider collider = go.GetComponent<Collider>();
+        Vector3 point = collider != null ? collider.bounds.center : go.transform.position;
+        Vector3 screen = Camera.main.WorldToScreenPoint(point);
+        if (screen.z <= 0 || screen.x < 0 || screen.y < 0 || screen.x > Screen.width || screen.y > Screen.height)
+        {
+            throw new ArgumentException(name + " is not on screen");
+        }
+        return screen;
+    }
+
+    private static void Click(string name, int button)
+    {
+        Input.SetPointer(Locate(name));
+        Host.Frame();
+        Input.SetButton(button, true);
+        Host.Frame();
+        Input.SetButton(button, false);
+        Host.Frame();
+    }
+
+    private static void Drag(string from, string to)
+    {
+        Vector2 start = Locate(from), end = Locate(to);
+        Input.SetPointer(start);
+        Host.Frame();
+        Input.SetButton(0, true);
+        Host.Frame();
+        int frames = Mathf.RoundToInt(1f / Host.FrameTime);
+        for (int i = 1; i <= frames; i++)
+        {
+            Input.SetPointer(start + (end - start) * ((float)i / frames));
+            Host.Frame();
+        }
+        Input.SetButton(0, false);
+        Host.Frame();
+    }
+
+    private static void Key(string name, float seconds)
+    {
+        KeyCode key = name.ToLowerInvariant() == "shift" ? KeyCode.LeftShift
+            : Enum.TryParse(name, true, out KeyCode parsed) ? parsed : throw new ArgumentException("No key " + name);
+        Input.SetKey(key, true);
+        Host.Frame();
+        Host.Run(seconds - Host.FrameTime);
+        Input.SetKey(key, false);
+        Host.Frame();
+    }
+
+    private static void SetControl(string name, string value)
+    {
+        GameObject go = Find(name);
+        if (go.GetComponent<Slider>() is Slider slider)
+        {
+            slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+        }
+        else if (go.GetComponent<Toggle>() is Toggle toggle)
+        {
+            toggle.isOn = value == "on" || value == "true" || value == "1";
+        }
+        else if (go.GetComponent<Dropdown>() is Dropdown dropdown)
+        {
+            int index = dropdown.options.FindIndex(o => o.text == value);
+            dropdown.value = index >= 0 ? index : int.Parse(value);
+        }
+        else
+        {
+            throw new ArgumentException(name + " is not a slider, toggle or dropdown");
+        }
+    }
+
+    /// <summary>What the player sees, then the log lines since the last look.</summary>
+    public static string Look()
+    {
+        StringBuilder screen = new StringBuilder();
+        screen.AppendLine($"== {Host.ActiveScene}, {Time.time:F2} s ==");
+        screen.AppendLine("UI:");
+        Camera camera = Camera.main;
+        Dictionary<GameObject, Color> outlines = new Dictionary<GameObject, Color>();
+        foreach (HighlightableObject h in UnityEngine.Object.FindObjectsOfType<HighlightableObject>())
+        {
+            Renderer renderer = h.GetComponent<Renderer>();
+            if (renderer != null && renderer.enabled && h.transform.parent != null && renderer.sharedMaterial != null)
+            {
+                outlines[h.transform.parent.gameObject] = renderer.sharedMaterial.GetColor("_outlineColor");
+            }
+        }
+        List<string> world = new List<string>();
+        foreach (GameObject go in Host.Hierarchy())
+        {
+            if (go.transform is RectTransform)
+            {
+                string ui = DescribeUi(go);
+                if (ui != "")
+                {
+                    screen.AppendLine($"  {go.name}: {ui}");
+                }
+            }
+            else if (go.GetComponent<HighlightableObject>() == null && IsShown(go, camera))
+            {
+                string line = $"  {go.name} {go.transform.position}";
+                if (go.GetComponent<Animator>() is Animator animator)
+                {
+                    line += Describe(animator);
+                }
+                if (outlines.TryGetValue(go, out Color outline))
+                {
+                    line += " outline " + outline;
+                }
+                world.Add(line);
+            }
+        }
+        screen.AppendLine("Cursor: " + (Cursor.Image != null ? Cursor.Image.name : "system"));
+        screen.AppendLine("World:");
+        world.ForEach(line => screen.AppendLine(line));
+        screen.AppendLine("Log:");
+        Host.TakeLog().ForEach(line => screen.AppendLine("  " + line));
+        return screen.ToString().TrimEnd();
+    }
+
+    private static bool IsShown(GameObject go, Camera camera)
+    {
+        Renderer renderer = go.GetComponent<Renderer>();
+        if (camera == null || renderer == null || !renderer.enabled)
+        {
+            return false;
+        }
+        Vector3 s = camera.WorldToScreenPoint(go.transform.position);
+        return s.z > 0 && s.x >= 0 && s.y >= 0 && s.x <= Screen.width && s.y <= Screen.height;
+    }
+
+    private static string Describe(Animator animator)
+    {
+        string state = animator.State != "" ? " " + animator.State : "";
+        string trigger = animator.LastTrigger != "" ? " " + animator.LastTrigger : "";
+        string bools = string.Concat(animator.Bools.Where(b => b.Value).Select(b => " " + b.Key));
+        return state + trigger + bools;
+    }
+
+    private static string DescribeUi(GameObject go)
+    {
+        List<string> parts = new List<string>();
+        bool control = false;
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            switch (c)
+            {
+                case Button b when b.enabled:
+                    parts.Add("button");
+                    control = true;
+                    break;
+                case Slider s when s.enabled:
+                    parts.Add($"slider {s.value:0.###}");
+                    control = true;
+                    break;
+                case Toggle t when t.enabled:
+                    parts.Add("toggle " + (t.isOn ? "on" : "off"));
+                    control = true;
+                    break;
+                case Dropdown d when d.enabled:
+                    parts.Add("dropdown " + (d.value < d.options.Count ? d.options[d.value].text : "(empty)") + $" of {d.options.Count}");
+                    control = true;
+                    break;
+                case Text t when t.enabled && t.text != "":
+                    parts.Add($"\"{t.text}\"");
+                    break;
+                case VideoPlayer v when v.enabled && v.isPlaying:
+                    parts.Add($"video {v.clip.name} {v.time:F1} of {v.clip.length:F1} s");
+                    break;
+                case Animator a when a.enabled:
+                    string described = Describe(a).Trim();
+                    if (described != "")
+                    {
+                        parts.Add("animator " + described);
+                    }
+                    break;
+            }
+        }
+        Image image = go.GetComponent<Image>();
+        if (image != null && image.enabled && !control)
+        {
+            parts.Insert(0, image.fillAmount < 1f ? $"image fill {image.fillAmount:F2}" : "image");
+        }
+        return string.Join(", ", parts);
+    }
+}
