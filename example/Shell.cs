@@ -61,7 +61,7 @@ public class Shell
                     Host.Frame();
                     return "";
                 case "drag":
-                    Drag(Arg(1), Arg(2));
+                    Drag(Arg(1), Arg(2), words.Count > 3 ? Array.IndexOf(Buttons, words[3]) : 0);
                     return "";
                 case "key":
                     Key(Arg(1), Number(2));
@@ -119,14 +119,24 @@ public class Shell
         return words;
     }
 
-    /// <summary>An object by its name, or a UI text shown on screen.</summary>
+    /// <summary>An object by its name, or a UI text shown on screen; NAME#N is the Nth of that name.</summary>
     private static GameObject Find(string name)
     {
+        int hash = name.LastIndexOf('#');
+        string plain = name;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int nth))
+        {
+            plain = name.Substring(0, hash);
+        }
+        else
+        {
+            nth = 1;
+        }
         List<GameObject> shown = Host.Hierarchy().ToList();
-        GameObject found = shown.FirstOrDefault(go => go.name == name);
+        GameObject found = shown.Where(go => go.name == plain).Skip(nth - 1).FirstOrDefault();
         if (found == null)
         {
-            found = shown.FirstOrDefault(go => go.GetComponent<Text>() is Text t && t.enabled && t.text == name);
+            found = shown.Where(go => go.GetComponent<Text>() is Text t && t.enabled && t.text == plain).Skip(nth - 1).FirstOrDefault();
         }
         return found ?? throw new ArgumentException("Nothing called " + name + " is shown");
     }
@@ -159,12 +169,18 @@ public class Shell
         Host.Frame();
     }
 
-    private static void Drag(string from, string to)
+    private static readonly string[] Buttons = { "left", "right", "middle" };
+
+    private static void Drag(string from, string to, int button)
     {
+        if (button < 0)
+        {
+            throw new ArgumentException("The button is left, right or middle");
+        }
         Vector2 start = Locate(from), end = Locate(to);
         Input.SetPointer(start);
         Host.Frame();
-        Input.SetButton(0, true);
+        Input.SetButton(button, true);
         Host.Frame();
         int frames = Mathf.RoundToInt(1f / Host.FrameTime);
         for (int i = 1; i <= frames; i++)
@@ -172,7 +188,7 @@ public class Shell
             Input.SetPointer(start + (end - start) * ((float)i / frames));
             Host.Frame();
         }
-        Input.SetButton(0, false);
+        Input.SetButton(button, false);
         Host.Frame();
     }
 
@@ -228,17 +244,22 @@ public class Shell
         List<string> world = new List<string>();
         foreach (GameObject go in Host.Hierarchy())
         {
-            if (go.transform is RectTransform)
+            if (go.transform is RectTransform rect)
             {
+                Rect r = rect.ScreenRect;
+                if (r.x + r.width < 1 || r.y + r.height < 1 || r.x > Screen.width - 1 || r.y > Screen.height - 1)
+                {
+                    continue;
+                }
                 string ui = DescribeUi(go);
                 if (ui != "")
                 {
                     screen.AppendLine($"  {go.name}: {ui}");
                 }
             }
-            else if (go.GetComponent<HighlightableObject>() == null && IsShown(go, camera))
+            else if (go.GetComponent<HighlightableObject>() == null && IsShown(go, camera, out Vector3 at))
             {
-                string line = $"  {go.name} {go.transform.position}";
+                string line = $"  {go.name} {go.transform.position} on screen ({at.x:F0}, {at.y:F0})";
                 if (go.GetComponent<Animator>() is Animator animator)
                 {
                     line += Describe(animator);
@@ -251,21 +272,30 @@ public class Shell
             }
         }
         screen.AppendLine("Cursor: " + (Cursor.Image != null ? Cursor.Image.name : "system"));
-        screen.AppendLine("World:");
+        if (camera != null)
+        {
+            Vector3 angles = camera.transform.eulerAngles;
+            screen.AppendLine($"World: seen from {camera.transform.position}, pitch {angles.x:F1}, yaw {angles.y:F1}");
+        }
+        else
+        {
+            screen.AppendLine("World:");
+        }
         world.ForEach(line => screen.AppendLine(line));
         screen.AppendLine("Log:");
         Host.TakeLog().ForEach(line => screen.AppendLine("  " + line));
         return screen.ToString().TrimEnd();
     }
 
-    private static bool IsShown(GameObject go, Camera camera)
+    private static bool IsShown(GameObject go, Camera camera, out Vector3 s)
     {
         Renderer renderer = go.GetComponent<Renderer>();
+        s = Vector3.zero;
         if (camera == null || renderer == null || !renderer.enabled)
         {
             return false;
         }
-        Vector3 s = camera.WorldToScreenPoint(go.transform.position);
+        s = camera.WorldToScreenPoint(go.transform.position);
         return s.z > 0 && s.x >= 0 && s.y >= 0 && s.x <= Screen.width && s.y <= Screen.height;
     }
 
@@ -317,7 +347,7 @@ public class Shell
             }
         }
         Image image = go.GetComponent<Image>();
-        if (image != null && image.enabled && !control)
+        if (image != null && image.enabled && image.color.a > 0.01f && !control)
         {
             parts.Insert(0, image.fillAmount < 1f ? $"image fill {image.fillAmount:F2}" : "image");
         }

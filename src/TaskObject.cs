@@ -166,7 +166,7 @@ public class TaskObject : MonoBehaviour
         rb = GetComponent<Rigidbody>();
         _collider = GetComponent<Collider>();
         mainCamera = Camera.main;
-        Material material = Resources.Load<Material>("HightlightMaterial");
+        _material = Resources.Load<Material>("HightlightMaterial");
     }
 
     void Start()

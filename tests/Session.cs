@@ -25,6 +25,34 @@ public class Session
         return Shell.Execute("look");
     }
 
+    /// <summary>A game started and taken from the menu into the site, past the intro dialogue.</summary>
+    public static Session Site(int seed = 1)
+    {
+        Session game = new Session(seed);
+        game.EnterSite();
+        return game;
+    }
+
+    public void EnterSite()
+    {
+        Do("click Play", "key space 0.1");
+        EndDialogue();
+    }
+
+    /// <summary>Clicks through the dialogue on screen until it closes.</summary>
+    public void EndDialogue()
+    {
+        for (int i = 0; i < 40 && DialogueManager.Instance.IsVisible; i++)
+        {
+            Do("click Ground");
+        }
+        Xunit.Assert.False(DialogueManager.Instance.IsVisible);
+    }
+
+    public static string InputMap => GameObject.FindObjectOfType<UnityEngine.InputSystem.PlayerInput>().currentActionMap.name;
+
+    public static string Text(string key) => LocalizationManager.Instance.GetLocalization(key);
+
     /// <summary>A new start of the game on the same saved settings.</summary>
     public Session Restart()
     {

@@ -173,6 +173,13 @@ namespace UnityEngine
 
         // Objects
 
+        /// <summary>Keeps a hierarchy out of the scene, as a prefab asset: no messages, never found.</summary>
+        public static GameObject Prefab(GameObject root)
+        {
+            Transform.SetPrefab(root, true);
+            return root;
+        }
+
         internal static void Register(GameObject go)
         {
             objects.Add(go);

@@ -98,7 +98,7 @@ namespace UnityEngine
             Host.ActiveChanged(gameObject, wasActive);
         }
 
-        private static void SetPrefab(GameObject go, bool prefab)
+        internal static void SetPrefab(GameObject go, bool prefab)
         {
             go.prefab = prefab;
             foreach (Transform child in go.transform.children)
