@@ -33,8 +33,9 @@ public static partial class MainScene
         Menus();
         DialogueManager dialogues = Dialogues(score.GetComponent<ScoreScreen>(), out GameObject smallPanel);
 
+        CarCreator cars = Traffic();
         Build.Object("GameManager").AddComponent<GameManager>().Set("playerController", controller)
-            .Set("playerMovement", movement).Set("automaticCameraMovement", automaticCamera);
+            .Set("playerMovement", movement).Set("automaticCameraMovement", automaticCamera).Set("carCreator", cars);
         Build.Object("TaskManager").AddComponent<TaskManager>();
         Build.Object("UIManager").AddComponent<UIManager>().Set("eventSystem", events).Set("taskPopupMenu", popup)
             .Set("scoreScreenObj", score).Set("sideButtons", sideButtons).Set("cursorController", cursor)
@@ -43,6 +44,11 @@ public static partial class MainScene
         Build.Object("TaskHistoryManager").AddComponent<TaskHistoryManager>();
         Build.Object("ScoreManager").AddComponent<ScoreManager>().Set("scoreScreen", score.GetComponent<ScoreScreen>());
         Build.Object("TaskOrderManager").AddComponent<TaskOrderManager>();
+        GameObject dust = Build.Object("Dust");
+        dust.AddComponent<ParticleSystem>();
+        GameObject clean = Build.Object("Clean");
+        clean.AddComponent<ParticleSystem>();
+        Build.Object("ParticlePool").AddComponent<ParticlePool>().Set("_dustParticle", Host.Prefab(dust)).Set("_cleanParticle", Host.Prefab(clean));
         Build.Object("SceneDialogues").AddComponent<SceneDialogues>()
             .Set("gameIntroDialogues", new[]
             {
@@ -54,7 +60,8 @@ public static partial class MainScene
             .Set("secondHalfEndDialogue", Dialogue(Line(Character.RoosaRuuti, Mood.Excited, "_secondHalfEnd")))
             .Set("dragAndDropDialogue", Dialogue(Line(Character.TopiTerasvilla, Mood.Normal, "_dragAndDrop")));
 
-        FieldBarriers();
+        PreBlastTasks();
+        Excavator();
     }
 
     // The player rig: input, camera control and the main camera as its child.
@@ -94,26 +101,26 @@ public static partial class MainScene
     // The popup of the selected task: its name and three lettered answers with their marks.
     private static TaskPopupMenu Popup()
     {
-        GameObject popup = Build.Ui("TaskPopup", hud, 1550, 600, 0, 0);
+        GameObject popup = Build.Ui("TaskPopup", hud, 1690, 230, 0, 0);
         popup.AddComponent<GraphicRaycaster>();
         TaskPopupMenu menu = popup.AddComponent<TaskPopupMenu>();
-        GameObject container = Build.Image("TaskPopupContainer", popup.transform, 0, 0, 520, 420).gameObject;
-        Text taskName = Build.Text("TaskName", container.transform, 0, 160);
+        GameObject container = Build.Image("TaskPopupContainer", popup.transform, 0, 0, 440, 380).gameObject;
+        Text taskName = Build.Text("TaskName", container.transform, 0, 150);
         TaskPopupButton[] answers = new TaskPopupButton[3];
         GameObject[] checks = new GameObject[3], crosses = new GameObject[3];
         UnityAction[] calls = { menu.ExecuteCorrect, menu.ExecuteIncorrect1, menu.ExecuteIncorrect2 };
         for (int i = 0; i < 3; i++)
         {
-            GameObject answer = Build.Ui("Answer" + (i + 1), container.transform, 0, 70 - i * 90, 480, 70);
+            GameObject answer = Build.Ui("Answer" + (i + 1), container.transform, 0, 70 - i * 90, 420, 70);
             answer.AddComponent<Image>();
             Button button = answer.AddComponent<Button>();
             button.onClick.AddListener(calls[i]);
-            Text letter = Build.Text("Answer" + (i + 1) + "Letter", answer.transform, -210, 0);
+            Text letter = Build.Text("Answer" + (i + 1) + "Letter", answer.transform, -185, 0);
             letter.rectTransform.sizeDelta = new Vector2(40, 40);
             Text text = Build.Text("Answer" + (i + 1) + "Text", answer.transform, 30, 0);
             answers[i] = answer.AddComponent<TaskPopupButton>().Set("button", button).Set("letterText", letter).Set("taskText", text);
-            checks[i] = Build.Image("CheckMark" + (i + 1), answer.transform, 225, 0, 24, 24).gameObject;
-            crosses[i] = Build.Image("CrossMark" + (i + 1), answer.transform, 225, 0, 24, 24).gameObject;
+            checks[i] = Build.Image("CheckMark" + (i + 1), answer.transform, 190, 0, 24, 24).gameObject;
+            crosses[i] = Build.Image("CrossMark" + (i + 1), answer.transform, 190, 0, 24, 24).gameObject;
             checks[i].SetActive(false);
             crosses[i].SetActive(false);
         }
@@ -291,10 +298,10 @@ public static partial class MainScene
             portraitObjects[i] = Build.Image(portraits[i], character.transform, 0, 0, 380, 480).gameObject;
             portraitObjects[i].SetActive(false);
         }
-        Image dialogue = Build.Image("DialoguePanel", hud, 1100, 150, 1300, 300);
-        Text speaker = Build.Text("SpeakerName", dialogue.transform, -450, 110);
+        Image dialogue = Build.Image("DialoguePanel", hud, 910, 150, 1000, 300);
+        Text speaker = Build.Text("SpeakerName", dialogue.transform, -300, 110);
         Text line = Build.Text("DialogueText", dialogue.transform, 0, -20);
-        line.rectTransform.sizeDelta = new Vector2(1200, 200);
+        line.rectTransform.sizeDelta = new Vector2(940, 200);
         smallPanel = Build.Image("SmallTextPanel", hud, 960, 950, 900, 80).gameObject;
         Text smallText = Build.Text("SmallText", smallPanel.transform, 0, 0);
         smallText.rectTransform.sizeDelta = new Vector2(860, 70);
@@ -330,7 +337,7 @@ public static partial class MainScene
         GameObject root = Build.Box(name, position, size, 10);
         T task = root.AddComponent<T>();
         root.AddComponent<TaskController>().Set("taskObjects", new List<TaskObject> { task });
-        Outline(root);
+        task.Set("highlightableObjects", new[] { Outline(root) });
         task._taskPhase = phase;
         task._incorrectAnswerCount = incorrectAnswers;
         task.Set("_taskName", "_" + key + "Name").Set("_correctTask", "_" + key + "A").Set("_taskHint", "_" + key + "Hint")

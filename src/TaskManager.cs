@@ -101,7 +101,8 @@ public class TaskManager : MonoBehaviour
     private void Start()
     {
         // Runs after every Awake, so the TaskObjects exist when GetTasks searches for them; the
-        // phase set in the inspector picks what gets enabled.
+        // phase set in the inspector picks what gets enabled. Object locations are drawn first.
+        ChangeObjectLocations?.Invoke();
         PhaseChanged();
     }
 

@@ -114,16 +114,18 @@ public class SiteTests
 
         screen = game.Do("click FieldBarriers", "click A", "wait 3");
         Assert.Equal("Pressed", handle.LastTrigger);
-        Assert.Contains("ProgressFill: image fill 0.50", screen);
+        Assert.Contains("ProgressFill: image fill 0.07", screen);
     }
 
     [Fact]
     public void AfterThirtySecondsTheOpenTasksHintShowsAndTheSideButtonsShowItAgain()
     {
         Session game = Session.Site();
-        string hint = "SmallText: \"" + Session.Text("_fieldBarriersHint") + "\"";
-        Assert.DoesNotContain(hint, game.Do("wait 29"));
-        Assert.Contains(hint, game.Do("wait 1.5"));
+        Assert.DoesNotContain("SmallTextPanel", game.Do("wait 29"));
+        string screen = game.Do("wait 1.5");
+        string hint = "SmallText: \"" + HintSystem.Instance.SelectedTask.TaskHint + "\"";
+        Assert.False(HintSystem.Instance.SelectedTask.BluffObject);
+        Assert.Contains(hint, screen);
         Assert.DoesNotContain(hint, game.Do("wait 16"));
         Assert.Contains(hint, game.Do("click TvButton"));
 

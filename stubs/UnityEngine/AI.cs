@@ -10,6 +10,7 @@ namespace UnityEngine.AI
         public float acceleration = 8f;
         public float stoppingDistance;
         public bool isStopped;
+        public bool autoBraking = true;
         public bool updatePosition = true;
         public bool updateRotation = true;
         public Vector3 velocity;
@@ -79,9 +80,9 @@ namespace UnityEngine.AI
                 float distance = toTarget.magnitude;
                 if (distance > System.Math.Max(stoppingDistance, 0.05f))
                 {
-                    // Never more than the rest of the way in one step, so it arrives without
-                    // overshooting.
-                    wanted = toTarget / distance * System.Math.Min(speed, distance / dt);
+                    // Brakes in time to stop at the destination, as the agent's auto-braking does.
+                    float arriving = autoBraking ? System.Math.Min((float)System.Math.Sqrt(2 * acceleration * distance), distance / dt) : distance / dt;
+                    wanted = toTarget / distance * System.Math.Min(speed, arriving);
                 }
             }
             velocity = Vector3.MoveTowards(velocity, wanted, acceleration * dt);
