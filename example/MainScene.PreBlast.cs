@@ -23,6 +23,7 @@ public static partial class MainScene
         target.layer = moveArea ? 2 : 11;
         BoxCollider box = target.AddComponent<BoxCollider>();
         box.size = size;
+        box.center = moveArea ? Vector3.up * (size.y / 2) : Vector3.zero;
         box.isTrigger = true;
         target.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
         GameObject projector = Prop(name + "Projector", position, target.transform);
@@ -70,12 +71,7 @@ public static partial class MainScene
         // The field road's gate: closed before the blast, then handed on to its post-blast task.
         Vector3 gate = Centre + new Vector3(40, 1, 30);
         FieldBarrierCloseTask close = Task<FieldBarrierCloseTask>("FieldGate", gate, new Vector3(16, 2, 3), TaskPhase.PreBlast, "fieldGate", 1);
-        FieldBarriersTask reopen = close.gameObject.AddComponent<FieldBarriersTask>();
-        reopen._taskPhase = TaskPhase.PostBlast;
-        reopen._incorrectAnswerCount = 1;
-        reopen.Set("_taskName", "_fieldGateAfterName").Set("_correctTask", "_fieldGateAfterA").Set("_incorrectTask", new[] { "_fieldGateAfterB", "" })
-            .Set("_taskHint", "_fieldGateAfterHint").Set("_correctDialogue", Dialogue(Line(Character.RoosaRuuti, Mood.Excited, "_fieldGateAfterOk")));
-        close.GetComponent<TaskController>().Set("taskObjects", new List<TaskObject> { close, reopen });
+        FieldBarriersTask reopen = AddTask<FieldBarriersTask>(close.gameObject, TaskPhase.PostBlast, "fieldGateAfter", 1);
         close.Set("fieldBarriersTask", reopen);
         List<GameObject> arms = new List<GameObject>();
         for (int i = 0; i < 2; i++)
@@ -122,7 +118,7 @@ public static partial class MainScene
         Host.Prefab(deer);
         ReindeerTask herd = Task<ReindeerTask>("Herd", Centre + new Vector3(60, 2, 20), new Vector3(4, 4, 4), TaskPhase.PreBlast, "herd", 1);
         herd.Set("_reindeerObj", deer).Set("_reindeerCount", 3).Set("_reindeerRadius", 5f)
-            .Set("_targetObjectList", new List<TargetObject> { Target("HerdArea", Centre + new Vector3(60, 5, 20), new Vector3(24, 10, 24), false, herd.transform, true).GetComponent<TargetObject>() });
+            .Set("_targetObjectList", new List<TargetObject> { Target("HerdArea", Centre + new Vector3(60, 0, 20), new Vector3(24, 10, 24), false, herd.transform, true).GetComponent<TargetObject>() });
         herd.gameObject.AddComponent<ChangePositions>().Set("locations", new List<Location>
         {
             new Location { Position = Centre + new Vector3(60, 2, 20), Rotation = Quaternion.identity },
@@ -135,7 +131,7 @@ public static partial class MainScene
         pit.gameObject.AddComponent<Rigidbody>();
         pit.Set("taskObjectList", new List<GameObject> { pit.gameObject }).Set("_targetObjectList", new List<TargetObject>
         {
-            Target("PitExit", Centre + new Vector3(-30, 5, -10), new Vector3(16, 10, 16), true, null, true).GetComponent<TargetObject>(),
+            Target("PitExit", Centre + new Vector3(-30, 0, -10), new Vector3(16, 10, 16), true, null, true).GetComponent<TargetObject>(),
             Target("PitDigSpot", Centre + new Vector3(-5, 0.5f, -10), new Vector3(8, 1, 8), false).GetComponent<TargetObject>(),
         });
 
@@ -194,9 +190,7 @@ public static partial class MainScene
             arms.Add(arm);
         }
         barriers.Set("taskObjectList", arms).Set("_noCarZone", zoneBox);
-        BarrierPostblastTask reopen = barriers.gameObject.AddComponent<BarrierPostblastTask>();
-        reopen._taskPhase = TaskPhase.PostBlast;
-        reopen._incorrectAnswerCount = 1;
+        BarrierPostblastTask reopen = AddTask<BarrierPostblastTask>(barriers.gameObject, TaskPhase.PostBlast, "roadBarriersAfter", 1);
         List<GameObject> afterArms = new List<GameObject>();
         for (int i = 0; i < 2; i++)
         {
@@ -204,10 +198,7 @@ public static partial class MainScene
             arm.AddComponent<Animator>();
             afterArms.Add(arm);
         }
-        reopen.Set("taskObjectList", afterArms).Set("_noCarZone", zoneBox)
-            .Set("_taskName", "_roadBarriersAfterName").Set("_correctTask", "_roadBarriersAfterA").Set("_incorrectTask", new[] { "_roadBarriersAfterB", "" })
-            .Set("_taskHint", "_roadBarriersAfterHint");
-        barriers.GetComponent<TaskController>().Set("taskObjects", new List<TaskObject> { barriers, reopen });
+        reopen.Set("taskObjectList", afterArms).Set("_noCarZone", zoneBox);
 
         foreach (float x in new[] { 100f, 900f })
         {

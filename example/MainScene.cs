@@ -43,7 +43,7 @@ public static partial class MainScene
         Build.Object("HintSystem").AddComponent<HintSystem>();
         Build.Object("TaskHistoryManager").AddComponent<TaskHistoryManager>();
         Build.Object("ScoreManager").AddComponent<ScoreManager>().Set("scoreScreen", score.GetComponent<ScoreScreen>());
-        Build.Object("TaskOrderManager").AddComponent<TaskOrderManager>();
+        TaskOrderManager order = Build.Object("TaskOrderManager").AddComponent<TaskOrderManager>();
         GameObject dust = Build.Object("Dust");
         dust.AddComponent<ParticleSystem>();
         GameObject clean = Build.Object("Clean");
@@ -62,6 +62,9 @@ public static partial class MainScene
 
         PreBlastTasks();
         Excavator();
+        PostBlastTasks();
+        Blast();
+        TaskOrders(order);
     }
 
     // The player rig: input, camera control and the main camera as its child.
@@ -335,12 +338,21 @@ public static partial class MainScene
     public static T Task<T>(string name, Vector3 position, Vector3 size, TaskPhase phase, string key, int incorrectAnswers) where T : TaskObject
     {
         GameObject root = Build.Box(name, position, size, 10);
+        root.AddComponent<TaskController>().Set("taskObjects", new List<TaskObject>());
+        Outline(root);
+        return AddTask<T>(root, phase, key, incorrectAnswers);
+    }
+
+    /// <summary>Another task on a task's object, for the other phase; its TaskController picks by phase.</summary>
+    public static T AddTask<T>(GameObject root, TaskPhase phase, string key, int incorrectAnswers) where T : TaskObject
+    {
         T task = root.AddComponent<T>();
-        root.AddComponent<TaskController>().Set("taskObjects", new List<TaskObject> { task });
-        task.Set("highlightableObjects", new[] { Outline(root) });
+        ((List<TaskObject>)typeof(TaskController).GetField("taskObjects", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(root.GetComponent<TaskController>())).Add(task);
         task._taskPhase = phase;
         task._incorrectAnswerCount = incorrectAnswers;
-        task.Set("_taskName", "_" + key + "Name").Set("_correctTask", "_" + key + "A").Set("_taskHint", "_" + key + "Hint")
+        task.Set("highlightableObjects", new[] { root.transform.GetChild(0).GetComponent<HighlightableObject>() })
+            .Set("_taskName", "_" + key + "Name").Set("_correctTask", "_" + key + "A").Set("_taskHint", "_" + key + "Hint")
             .Set("_incorrectTask", new[] { "_" + key + "B", incorrectAnswers > 1 ? "_" + key + "C" : "" })
             .Set("_correctDialogue", Dialogue(Line(Character.RoosaRuuti, Mood.Excited, "_" + key + "Ok")))
             .Set("_incorrectDialogues", new List<Dialogue>

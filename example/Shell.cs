@@ -149,8 +149,9 @@ public class Shell
         {
             return rect.position;
         }
+        // A solid object is aimed at its middle; an area is marked on the ground.
         Collider collider = go.GetComponent<Collider>();
-        Vector3 point = collider != null ? collider.bounds.center : go.transform.position;
+        Vector3 point = collider != null && !collider.isTrigger ? collider.bounds.center : go.transform.position;
         Vector3 screen = Camera.main.WorldToScreenPoint(point);
         if (screen.z <= 0 || screen.x < 0 || screen.y < 0 || screen.x > Screen.width || screen.y > Screen.height)
         {

@@ -58,6 +58,8 @@ public class ExplodeButton : MonoBehaviour
     /// </summary>
     IEnumerator ExplodeCoroutine()
     {
+        // The automatic camera frames the charges: their centre, from their viewing distance.
+        GameManager.Instance.SetAutomaticCameraTarget(blastEffect.centerPos, blastEffect.distance);
         GameManager.Instance.ChangeAutomaticCameraActivity(true);
 
         yield return new WaitForSeconds(1.5f);

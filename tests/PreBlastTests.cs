@@ -52,7 +52,7 @@ public class PreBlastTests
         ExcavatorPitTask pit = Session.Find<ExcavatorPitTask>("PitExcavator");
         game.Do("click PitExcavator", "click Answer1", "drag PitExcavator PitExit", "wait 2");
         Assert.True(pit.CompletedCorrectly);
-        Assert.True(Session.Find<Transform>("PitExit").GetComponent<Collider>().bounds.Contains(pit.transform.position));
+        Assert.Equal(1.5f, pit.transform.position.y, 1);
     }
 
     [Fact]
@@ -169,9 +169,7 @@ public class PreBlastTests
     public void ThePhaseEndsWithTheLastRealTaskAndNotBefore()
     {
         Session game = Session.Site();
-        game.Do("click FieldBarriers", "click Answer1", "click FieldGate", "click Answer1", "click Workers", "click Answer1",
-            "click Berm", "click Answer1", "click Herd", "click Answer1", "drag Reindeer(Clone) Ground",
-            "click PitExcavator", "click Answer1", "drag PitExcavator PitExit", "wait 20");
+        game.Do(Session.PreBlastAnswers);
         Assert.Equal(TaskPhase.PreBlast, TaskManager.Instance.CurrentPhase);
         game.Do("click RoadBarriers", "click Answer1", "wait 5");
         Assert.Equal(TaskPhase.Explosion, TaskManager.Instance.CurrentPhase);

@@ -268,18 +268,10 @@ namespace UnityEngine.InputSystem
             }
         }
 
+        // A map switched to starts from the devices as they are, so a held button does not start it.
         internal void Begin()
         {
             last = Read();
-        }
-
-        internal void End()
-        {
-            if (last != null && Magnitude(last) > 0)
-            {
-                Raise(canceled, InputActionPhase.Canceled, last is Vector2 ? (object)Vector2.zero : 0f);
-            }
-            last = null;
         }
 
         internal void Update()
@@ -340,7 +332,6 @@ namespace UnityEngine.InputSystem
             {
                 return;
             }
-            currentActionMap?.actions.ForEach(a => a.End());
             currentActionMap = map;
             map.actions.ForEach(a => a.Begin());
         }

@@ -1,6 +1,7 @@
 // A stand-in of the Unity engine API: plain physics. Colliders are world-aligned boxes; rays and
-// sphere casts hit the nearest enabled collider of an active object; bodies fall, and come to rest
-// on top of a collider below them; triggers report boxes that start or stop meeting them.
+// sphere casts hit the nearest enabled collider of an active object; bodies fall and come to rest
+// on top of a collider below them, where friction slows them to a stop; triggers report boxes
+// that start or stop meeting them.
 using System;
 using System.Collections.Generic;
 
@@ -128,6 +129,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         private const float MaxAngularVelocity = 7f;
+        private const float Friction = 6f;
 
         public Vector3 velocity;
         public Vector3 angularVelocity;
@@ -219,9 +221,12 @@ namespace UnityEngine
             }
             if (top != null)
             {
+                // Resting on the collider: no more fall, and friction slows what slides or turns.
                 transform.position += Vector3.up * (top.Value - bottom);
-                velocity = Vector3.zero;
-                angularVelocity = Vector3.zero;
+                float slowing = Friction * Time.fixedDeltaTime;
+                Vector3 sliding = new Vector3(velocity.x, 0, velocity.z);
+                velocity = sliding.magnitude > slowing ? sliding - sliding.normalized * slowing : Vector3.zero;
+                angularVelocity = angularVelocity.magnitude > slowing ? angularVelocity - angularVelocity.normalized * slowing : Vector3.zero;
             }
         }
     }
