@@ -65,6 +65,7 @@ public static partial class MainScene
         PostBlastTasks();
         Blast();
         TaskOrders(order);
+        Extras(sideButtons.transform);
     }
 
     // The player rig: input, camera control and the main camera as its child.

@@ -278,6 +278,9 @@ public class DialogueManager : MonoBehaviour
         }
         else if (_queueIndex < _dialogueQueue.Count - 1)
         {
+            // The next dialogue in the queue is the one StartDialogue loads, now or after the swap.
+            _queueIndex++;
+
             if (_loadedDialogue.Entries[_dialogueIndex].swapCharacter)
             {
                 StartCoroutine(SwapCharactersAtEndOfDialogue());
@@ -289,7 +292,6 @@ public class DialogueManager : MonoBehaviour
                 
             _dialogueIndex = 0;
             _skipDialogue = false;
-            _queueIndex++;
 
             // Set now so ParseText reads the next dialogue even when StartDialogue is deferred by
             // the swap coroutine.

@@ -13,6 +13,7 @@ public class MoveToPosition : CarController
         IsBraking = false;
 
         Agent = GetComponent<NavMeshAgent>();
+        Rbody = GetComponent<Rigidbody>();
         // The agent only plans the path. Position and rotation are left to the wheel physics.
         Agent.updatePosition = false;
         Agent.updateRotation = false;

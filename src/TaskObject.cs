@@ -193,6 +193,7 @@ public class TaskObject : MonoBehaviour
 
     private void FixedUpdate()
     {
+        ChildUpdate();
         CheckIfOutOfBounds();
         FlipObject();
 

@@ -20,7 +20,10 @@ public class Session
         foreach (string command in commands)
         {
             string output = Shell.Execute(command);
-            Xunit.Assert.True(output == "" || command == "look", command + ": " + output + "\n" + Shell.Execute("look"));
+            if (output != "" && command != "look")
+            {
+                Xunit.Assert.Fail(command + ": " + output + "\n" + Shell.Execute("look"));
+            }
         }
         return Shell.Execute("look");
     }

@@ -1,0 +1,266 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.HighDefinition;
+using Xunit;
+
+public class ExtrasTests
+{
+    private static object Field(object target, string name)
+    {
+        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            System.Reflection.FieldInfo f = t.GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                return f.GetValue(target);
+            }
+        }
+        return null;
+    }
+
+    [Fact]
+    public void TheLegacyCameraRigMovesZoomsTurnsAndRisesWithTheLegacyInput()
+    {
+        Session game = Session.Site();
+        CameraMovement rig = Session.Find<CameraMovement>("CameraRig");
+        Transform camera = ((Camera)Field(rig, "_camera")).transform;
+        Vector3 start = rig.transform.position;
+        game.Do("key w 1");
+        Assert.True(rig.transform.position.z > start.z + 1, "keys move it");
+        start = rig.transform.position;
+        game.Do("move BuildButton", "wait 1", "move Ground");
+        Assert.True(rig.transform.position.x < start.x - 1, "the screen edge moves it");
+
+        float distance = rig.Distance;
+        game.Do("scroll 5");
+        Assert.Equal(distance - 5, rig.Distance, 3);
+        Quaternion direction = (Quaternion)Field(rig, "_cameraDirection");
+        game.Do("drag Ground MenuButton middle");
+        Assert.NotEqual(direction.eulerAngles.y, ((Quaternion)Field(rig, "_cameraDirection")).eulerAngles.y);
+        Assert.InRange(((Quaternion)Field(rig, "_cameraDirection")).eulerAngles.x, 24.99f, 89.91f);
+
+        float height = camera.position.y;
+        game.Do("key q 1");
+        Assert.True(camera.position.y < height, "Q lowers it");
+        height = camera.position.y;
+        game.Do("key e 1");
+        Assert.True(camera.position.y > height, "E raises it");
+    }
+
+    [Fact]
+    public void ADraggablePropFollowsThePointerAndIsThrownOnRelease()
+    {
+        Session game = Session.Site();
+        game.Do("key d 3");
+        Rigidbody crate = Session.Find<Rigidbody>("Crate");
+        Vector3 start = crate.position;
+        game.Do("drag Crate Terrain");
+        Assert.True(Vector3.Distance(crate.position, start) > 5, "the crate follows the pointer");
+        Assert.True(crate.velocity.magnitude > 0, "the crate is thrown");
+        game.Do("wait 5");
+        Assert.Equal(Vector3.zero, crate.velocity);
+    }
+
+    [Fact]
+    public void ThePatrolAgentLeadsTheCarAndTheStopZoneBrakesIt()
+    {
+        Session game = Session.Site();
+        Patrol patrol = Session.Find<Patrol>("PatrolCar");
+        WheelCollider front = (WheelCollider)Field(patrol, "frontLeftWheel");
+        game.Do("wait 3");
+        float lead = Vector3.Distance(patrol.Agent.transform.position, patrol.transform.position);
+        Assert.InRange(lead, 10f, 12f);
+        Assert.True(patrol.Agent.isStopped, "the agent waits at its leash");
+        Assert.NotEqual(0f, front.steerAngle);
+        Assert.Equal(100f, front.motorTorque);
+
+        Vector3 parked = patrol.transform.position;
+        patrol.transform.position = Session.Find<Transform>("StopZone").position;
+        game.Do("wait 0.1");
+        Assert.Equal(150f, front.brakeTorque);
+        Assert.Equal(0f, front.motorTorque);
+        patrol.transform.position = parked;
+        game.Do("wait 0.1");
+        Assert.Equal(0f, front.brakeTorque);
+    }
+
+    [Fact]
+    public void SelectedVehiclesDriveForATerrainClickUntilTheSelectionIsCleared()
+    {
+        Session game = Session.Site();
+        game.Do("key d 4", "scroll 20", "wait 1");
+        VehicleObjectManager loader = Session.Find<VehicleObjectManager>("Loader");
+        MoveToPosition drive = loader.GetComponent<MoveToPosition>();
+        Transform destination = Session.Find<Transform>("LoaderDestination");
+        CarControllerOld tractor = Session.Find<CarControllerOld>("Tractor");
+        Vector3 start = destination.position;
+        game.Do("click Terrain", "wait 1");
+        Assert.False(drive.IsMoving);
+        Assert.Equal(start, destination.position);
+
+        loader.SetSelected();
+        tractor.IsSelected = true;
+        game.Do("click Terrain", "wait 3");
+        Vector3 terrain = new Vector3(650, 0.1f, 500);
+        Assert.True(Vector3.Distance(drive.TargetPos, terrain) < 3);
+        Assert.True(Vector3.Distance(destination.position, terrain) < Vector3.Distance(start, terrain) - 3, "the destination marker drives for the click");
+        Assert.Equal(100f, ((WheelCollider)Field(drive, "rearLeftWheel")).motorTorque);
+        Assert.Equal(100f, ((WheelCollider)Field(tractor, "frontDriverWheel")).motorTorque);
+        Assert.DoesNotContain("Exception", string.Join("\n", Host.TakeLog()));
+
+        loader.ClearSelection();
+        Vector3 target = drive.TargetPos;
+        game.Do("click Crate", "wait 0.5");
+        Assert.Equal(target, drive.TargetPos);
+    }
+
+    [Fact]
+    public void BarrelsStandAtSomeOfTheirSpotsAndTheWindsockWavesEveryThreeSeconds()
+    {
+        Session game = Session.Site();
+        Transform barrels = Session.Find<Transform>("Barrels");
+        Assert.InRange(barrels.childCount, 1, 3);
+        foreach (Transform barrel in barrels)
+        {
+            Assert.Contains(barrel.position.x, new[] { 630f, 635f, 640f, 645f });
+        }
+
+        Animation wave = Session.Find<Animation>("Windsock");
+        game.Do("wait 1.5");
+        Assert.False(wave.isPlaying);
+        game.Do("wait 2");
+        Assert.True(wave.isPlaying);
+    }
+
+    [Fact]
+    public void TheSkyTurnsAHundredthOfADegreeAStep()
+    {
+        Session game = Session.Site();
+        Session.Find<Volume>("Sky").profile.TryGet(out HDRISky sky);
+        float before = sky.rotation.value;
+        game.Do("wait 1");
+        Assert.Equal(before + 0.5f, sky.rotation.value, 2);
+    }
+
+    [Fact]
+    public void TheBlastAreaTellsWhetherATasksObjectsAreInsideIt()
+    {
+        Session game = Session.Site();
+        BlastArea area = Session.Find<BlastArea>("BlastAreaZone");
+        WorkerTask workers = Session.Task<WorkerTask>("Workers");
+        area.SetTaskObjects(workers, workers.TaskObjectList);
+        Assert.True(area.CheckIfObjectIsInsideArea(workers));
+        Assert.False(area.CheckIfObjectIsInsideArea(Session.Task<TurvavalliTask>("Berm")));
+
+        game.Do("click Workers", "click Answer1", "wait 20");
+        Assert.False(area.CheckIfObjectIsInsideArea(workers));
+
+        BlastArea fresh = new GameObject("FreshArea").AddComponent<BlastArea>();
+        fresh.SetTaskObject(workers, workers.gameObject);
+        Assert.Throws<System.NullReferenceException>(() => fresh.CheckIfObjectIsInsideArea(workers));
+    }
+
+    [Fact]
+    public void TheSpeechBubbleTypesAMessageHoldsItAndClosesAgain()
+    {
+        Session game = Session.Site();
+        SpeechBubbleSystem.Instance.ShowMessage("Tervetuloa", 1f);
+        Assert.Contains("SpeechBubble", game.Do());
+        Assert.Contains("SpeechText: \"Tervetuloa\"", game.Do("wait 1"));
+        Assert.DoesNotContain("SpeechBubble", game.Do("wait 2"));
+    }
+
+    [Fact]
+    public void TheDialogueTestKeysPlayTwoDialoguesOrClearTheQueue()
+    {
+        Session game = Session.Site();
+        Assert.Contains("DialogueText: \"" + Session.Text("_testDialogue1") + "\"", game.Do("key u 0.1", "wait 2"));
+        game.Do("click Ground", "wait 2");
+        Assert.Contains("DialogueText: \"" + Session.Text("_testDialogue2") + "\"", game.Do());
+        game.Do("key t 0.1");
+        Assert.Equal(0, ((List<Dialogue>)Field(DialogueManager.Instance, "_dialogueQueue")).Count);
+    }
+
+    [Fact]
+    public void TheBoomsBeamTurnsOpenOrClosedWithTheAnswer()
+    {
+        Session game = Session.Site();
+        Transform beam = Session.Find<Transform>("BoomBeam");
+        game.Do("click Boom", "click Answer2", "wait 3");
+        Assert.Equal(90f, beam.eulerAngles.z, 0);
+        game.Do("click Answer1", "wait 3");
+        Assert.Equal(0f, beam.eulerAngles.z, 0);
+        Assert.True(Session.Task<TaskOpenClose>("Boom").BluffObject);
+    }
+
+    [Fact]
+    public void DialogueStartersAddedToTheSceneStartTheirDialogues()
+    {
+        Session game = Session.Site();
+        new GameObject("Starter").AddComponent<StartDialogue>().Set("_startDialogue", MainScene.Dialogue(MainScene.Line(Character.RoosaRuuti, Mood.Normal, "_testDialogue1")));
+        Assert.Contains("DialogueText: \"" + Session.Text("_testDialogue1") + "\"", game.Do("wait 2"));
+        game.EndDialogue();
+
+        new GameObject("Starters").AddComponent<StartMultipleDialogues>().Set("_startDialogues", new[]
+        {
+            MainScene.Dialogue(MainScene.Line(Character.RoosaRuuti, Mood.Normal, "_testDialogue1")),
+            MainScene.Dialogue(MainScene.Line(Character.TopiTerasvilla, Mood.Normal, "_testDialogue2")),
+        });
+        game.Do("wait 2", "click Ground", "click Ground", "wait 2");
+        Assert.Contains("DialogueText: \"" + Session.Text("_testDialogue2") + "\"", game.Do());
+        Assert.Equal("Dialogue", Session.InputMap);
+    }
+
+    [Fact]
+    public void TheTestMoveTaskIsDoneOnlyWhileInsideItsCorrectTrigger()
+    {
+        Session game = Session.Site();
+        GameObject correct = Build.Object("CorrectSpot");
+        correct.transform.position = new Vector3(700, 1, 700);
+        BoxCollider correctBox = correct.AddComponent<BoxCollider>();
+        correctBox.isTrigger = true;
+        correctBox.size = new Vector3(4, 4, 4);
+        GameObject moved = Build.Box("TestMove", new Vector3(700, 1, 650), Vector3.one);
+        TestTaskMove task = moved.AddComponent<TestTaskMove>().Set("_correctCollider", correctBox);
+        game.Do("wait 0.1");
+        Assert.False(task.CompletedCorrectly);
+
+        moved.transform.position = correct.transform.position;
+        Assert.Contains("Log: Oikeassa paikassa!", game.Do("wait 0.1"));
+        Assert.True(task.CompletedCorrectly);
+        moved.transform.position = new Vector3(700, 1, 650);
+        game.Do("wait 0.1");
+        Assert.False(task.CompletedCorrectly);
+    }
+
+    [Fact]
+    public void ThePublicCallsOnTheHudAndTargetsShowWhatTheyName()
+    {
+        Session game = Session.Site();
+        game.Do("click FieldBarriers");
+        Session.Find<TaskPopupButton>("Answer1").SetButtonText("Uusi vastaus");
+        Assert.Contains("Answer1Text: \"Uusi vastaus\"", game.Do());
+        game.Do("rclick Ground");
+
+        TargetObject spot = Session.Find<TargetObject>("ContainerBuildSpot");
+        spot.HighlightObject();
+        Assert.Matches(@"ContainerBuildSpot \(.*outline RGBA\(1\.00, 0\.50, 0\.17", game.Do());
+        Assert.Contains("ContainerBuildSpotProjector", game.Do());
+
+        GameObject crate = Session.Find<Transform>("Crate").gameObject;
+        TargetObject crateTarget = crate.AddComponent<TargetObject>();
+        crateTarget.EnableColliderAndGravity(false);
+        Assert.False(crate.GetComponent<Collider>().enabled);
+        Assert.False(crate.GetComponent<Rigidbody>().useGravity);
+        crateTarget.EnableColliderAndGravity(true);
+        Assert.True(crate.GetComponent<Collider>().enabled && crate.GetComponent<Rigidbody>().useGravity);
+
+        HoverPanel hover = Session.Find<HoverPanel>("HoverPanel");
+        hover.ShowHighlight();
+        Assert.Contains("HoverBox", game.Do());
+        hover.HideHighlight();
+        Assert.DoesNotContain("HoverBox", game.Do());
+    }
+}
