@@ -73,13 +73,7 @@ public static partial class MainScene
         FieldBarrierCloseTask close = Task<FieldBarrierCloseTask>("FieldGate", gate, new Vector3(16, 2, 3), TaskPhase.PreBlast, "fieldGate", 1);
         FieldBarriersTask reopen = AddTask<FieldBarriersTask>(close.gameObject, TaskPhase.PostBlast, "fieldGateAfter", 1);
         close.Set("fieldBarriersTask", reopen);
-        List<GameObject> arms = new List<GameObject>();
-        for (int i = 0; i < 2; i++)
-        {
-            GameObject arm = Prop("FieldGateArm" + (i + 1), gate + new Vector3(-4 + i * 8, 0, 0), close.transform);
-            arm.AddComponent<Animator>();
-            arms.Add(arm);
-        }
+        List<GameObject> arms = Arms("FieldGateArm", close.transform, gate + Vector3.left * 4, gate + Vector3.right * 4);
         close.Set("taskObjectList", arms);
         reopen.Set("taskObjectList", arms);
 
@@ -182,23 +176,11 @@ public static partial class MainScene
         BoxCollider zoneBox = zone.AddComponent<BoxCollider>();
         zoneBox.size = new Vector3(120, 4, 16);
         zoneBox.isTrigger = true;
-        List<GameObject> arms = new List<GameObject>();
-        for (int i = 0; i < 2; i++)
-        {
-            GameObject arm = Prop("RoadBarrierArm" + (i + 1), new Vector3(440 + i * 120, 1, Road), barriers.transform);
-            arm.AddComponent<Animator>();
-            arms.Add(arm);
-        }
-        barriers.Set("taskObjectList", arms).Set("_noCarZone", zoneBox);
-        BarrierPostblastTask reopen = AddTask<BarrierPostblastTask>(barriers.gameObject, TaskPhase.PostBlast, "roadBarriersAfter", 1);
-        List<GameObject> afterArms = new List<GameObject>();
-        for (int i = 0; i < 2; i++)
-        {
-            GameObject arm = Prop("RoadBarrierAfterArm" + (i + 1), new Vector3(450 + i * 100, 1, Road), barriers.transform);
-            arm.AddComponent<Animator>();
-            afterArms.Add(arm);
-        }
-        reopen.Set("taskObjectList", afterArms).Set("_noCarZone", zoneBox);
+        barriers.Set("taskObjectList", Arms("RoadBarrierArm", barriers.transform, new Vector3(440, 1, Road), new Vector3(560, 1, Road)))
+            .Set("_noCarZone", zoneBox);
+        AddTask<BarrierPostblastTask>(barriers.gameObject, TaskPhase.PostBlast, "roadBarriersAfter", 1)
+            .Set("taskObjectList", Arms("RoadBarrierAfterArm", barriers.transform, new Vector3(450, 1, Road), new Vector3(550, 1, Road)))
+            .Set("_noCarZone", zoneBox);
 
         foreach (float x in new[] { 100f, 900f })
         {

@@ -111,6 +111,7 @@ public static partial class MainScene
         GameObject container = Build.Image("TaskPopupContainer", popup.transform, 0, 0, 440, 380).gameObject;
         Text taskName = Build.Text("TaskName", container.transform, 0, 150);
         TaskPopupButton[] answers = new TaskPopupButton[3];
+        Text[] texts = new Text[3];
         GameObject[] checks = new GameObject[3], crosses = new GameObject[3];
         UnityAction[] calls = { menu.ExecuteCorrect, menu.ExecuteIncorrect1, menu.ExecuteIncorrect2 };
         for (int i = 0; i < 3; i++)
@@ -121,16 +122,15 @@ public static partial class MainScene
             button.onClick.AddListener(calls[i]);
             Text letter = Build.Text("Answer" + (i + 1) + "Letter", answer.transform, -185, 0);
             letter.rectTransform.sizeDelta = new Vector2(40, 40);
-            Text text = Build.Text("Answer" + (i + 1) + "Text", answer.transform, 30, 0);
-            answers[i] = answer.AddComponent<TaskPopupButton>().Set("button", button).Set("letterText", letter).Set("taskText", text);
+            texts[i] = Build.Text("Answer" + (i + 1) + "Text", answer.transform, 30, 0);
+            answers[i] = answer.AddComponent<TaskPopupButton>().Set("button", button).Set("letterText", letter).Set("taskText", texts[i]);
             checks[i] = Build.Image("CheckMark" + (i + 1), answer.transform, 190, 0, 24, 24).gameObject;
             crosses[i] = Build.Image("CrossMark" + (i + 1), answer.transform, 190, 0, 24, 24).gameObject;
             checks[i].SetActive(false);
             crosses[i].SetActive(false);
         }
-        Text TextOf(TaskPopupButton b) => (Text)b.GetType().GetField("taskText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b);
         menu.Set("buttonContainer", container).Set("_button", answers[0]).Set("_incorrectButtons", new[] { answers[1], answers[2] })
-            .Set("_taskName", taskName).Set("_correctText", TextOf(answers[0])).Set("_incorrectText", new[] { TextOf(answers[1]), TextOf(answers[2]) })
+            .Set("_taskName", taskName).Set("_correctText", texts[0]).Set("_incorrectText", new[] { texts[1], texts[2] })
             .Set("_correntCheckMarks", checks).Set("_incorrectMarks", crosses)
             .Set("aLetterObject", answers[0].transform.GetChild(0).gameObject).Set("bLetterObject", answers[1].transform.GetChild(0).gameObject)
             .Set("cLetterObject", answers[2].transform.GetChild(0).gameObject);
@@ -387,14 +387,19 @@ public static partial class MainScene
     {
         Vector3 at = Centre + new Vector3(-40, 1, 30);
         FieldBarriersTask task = Task<FieldBarriersTask>("FieldBarriers", at, new Vector3(16, 2, 3), TaskPhase.PreBlast, "fieldBarriers", 1);
-        task.Set("_needToClose", true);
-        List<GameObject> barriers = new List<GameObject>();
-        for (int i = 0; i < 2; i++)
+        task.Set("_needToClose", true).Set("taskObjectList", Arms("FieldBarrier", task.transform, at + Vector3.left * 4, at + Vector3.right * 4));
+    }
+
+    /// <summary>Barrier arms, each with the Animator its task opens and closes, under the task.</summary>
+    public static List<GameObject> Arms(string name, Transform task, params Vector3[] positions)
+    {
+        List<GameObject> arms = new List<GameObject>();
+        for (int i = 0; i < positions.Length; i++)
         {
-            GameObject barrier = Prop("FieldBarrier" + (i + 1), at + new Vector3(-4 + i * 8, 0, 0), task.transform);
-            barrier.AddComponent<Animator>();
-            barriers.Add(barrier);
+            GameObject arm = Prop(name + (i + 1), positions[i], task);
+            arm.AddComponent<Animator>();
+            arms.Add(arm);
         }
-        task.Set("taskObjectList", barriers);
+        return arms;
     }
 }

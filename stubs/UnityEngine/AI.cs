@@ -8,7 +8,6 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
         public float acceleration = 8f;
-        public float stoppingDistance;
         public bool isStopped;
         public bool autoBraking = true;
         public bool updatePosition = true;
@@ -22,10 +21,6 @@ namespace UnityEngine.AI
             get => target ?? transform.position;
             set => SetDestination(value);
         }
-
-        public bool hasPath => target != null;
-
-        public float remainingDistance => target == null ? 0 : Vector3.Distance(Position, target.Value);
 
         private Vector3 Position => updatePosition ? transform.position : nextPosition;
 
@@ -78,7 +73,7 @@ namespace UnityEngine.AI
                 Vector3 toTarget = target.Value - position;
                 toTarget.y = 0;
                 float distance = toTarget.magnitude;
-                if (distance > System.Math.Max(stoppingDistance, 0.05f))
+                if (distance > 0.05f)
                 {
                     // Brakes in time to stop at the destination, as the agent's auto-braking does.
                     float arriving = autoBraking ? System.Math.Min((float)System.Math.Sqrt(2 * acceleration * distance), distance / dt) : distance / dt;

@@ -90,9 +90,6 @@ namespace UnityEngine
             scroll = frameScroll = 0;
         }
 
-        internal static Vector2 PointerDelta => delta;
-        internal static float ScrollNotches => frameScroll;
-
         // What the scripts read.
 
         public static Vector3 mousePosition => pointer;

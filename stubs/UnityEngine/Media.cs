@@ -143,7 +143,6 @@ namespace UnityEngine.Video
         public delegate void EventHandler(VideoPlayer source);
 
         public VideoClip clip;
-        public bool isLooping;
         public event EventHandler loopPointReached;
         private bool playing;
         private float startTime;
@@ -167,8 +166,7 @@ namespace UnityEngine.Video
         {
             if (playing && clip != null && Time.time - startTime >= clip.length)
             {
-                playing = isLooping;
-                startTime = Time.time;
+                playing = false;
                 loopPointReached?.Invoke(this);
             }
         }

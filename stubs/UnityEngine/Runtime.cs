@@ -143,12 +143,9 @@ namespace UnityEngine
         /// <summary>The image the cursor shows; null is the system cursor.</summary>
         public static Texture2D Image { get; private set; }
 
-        public static Vector2 Hotspot { get; private set; }
-
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {
             Image = texture;
-            Hotspot = hotspot;
         }
     }
 
@@ -270,14 +267,13 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
     {
         public static Scene GetActiveScene()
         {
-            return new Scene { name = Host.ActiveScene, buildIndex = Host.SceneIndex(Host.ActiveScene) };
+            return new Scene { name = Host.ActiveScene };
         }
 
         /// <summary>Takes effect at the end of the frame.</summary>

@@ -21,11 +21,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToArray())
@@ -42,11 +37,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
         }
 
         public void Invoke(T0 arg0)
@@ -179,7 +169,7 @@ namespace UnityEngine.EventSystems
             }
             if (Input.GetMouseButtonUp(0))
             {
-                if (pressed != null && pressed == button && pressed.interactable && pressed.isActiveAndEnabled)
+                if (pressed != null && pressed == button && pressed.isActiveAndEnabled)
                 {
                     pressed.onClick.Invoke();
                 }
@@ -207,20 +197,14 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public float fillAmount = 1f;
-        public Texture2D sprite;
     }
 
-    public class Selectable : Behaviour
-    {
-        public bool interactable = true;
-    }
-
-    public class Button : Selectable
+    public class Button : Behaviour
     {
         public UnityEvent onClick = new UnityEvent();
     }
 
-    public class Slider : Selectable
+    public class Slider : Behaviour
     {
         public float minValue;
         public float maxValue = 1f;
@@ -242,7 +226,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Behaviour
     {
         [SerializeField] private bool on;
         public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
@@ -261,7 +245,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable
+    public class Dropdown : Behaviour
     {
         public class OptionData
         {
