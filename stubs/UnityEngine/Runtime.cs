@@ -48,7 +48,7 @@ namespace UnityEngine
         public static void LogException(Exception exception)
         {
             string where = exception.StackTrace == null ? "" : exception.StackTrace.Split('\n')[0].Trim();
-            Host.Log("Exception: " + exception.GetType().Name + ": " + exception.Message + " " + where);
+            Host.Log("Error: " + exception.GetType().Name + ": " + exception.Message + " " + where);
         }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
