@@ -11,10 +11,10 @@ public static partial class MainScene
     public const float Road = 560;
 
     /// <summary>
-    /// A task's target: a spot clicked for a build or dig, on the TargetObject layer, or, with
-    /// insideArea set or for a herd's pasture, the area a move ends in or out of. Such an area
-    /// stands tall enough to hold what is dragged over it, and is kept out of the rays
-    /// (Ignore Raycast), so that what stands inside it can still be pressed.
+    /// A task's target: a spot clicked for a build or dig, on the TargetObject layer, or the area
+    /// a move ends in or out of. Such an area rises from the ground to hold what is dragged over
+    /// it, and is kept out of the rays (Ignore Raycast), so that what stands inside it can still
+    /// be pressed.
     /// </summary>
     private static GameObject Target(string name, Vector3 position, Vector3 size, bool insideArea, Transform parent = null, bool moveArea = false)
     {

@@ -180,7 +180,7 @@ public class ExtrasTests
         game.Do("click Ground", "wait 2");
         Assert.Contains("DialogueText: \"" + Session.Text("_testDialogue2") + "\"", game.Do());
         game.Do("key t 0.1");
-        Assert.Equal(0, ((List<Dialogue>)Field(DialogueManager.Instance, "_dialogueQueue")).Count);
+        Assert.Empty((List<Dialogue>)Field(DialogueManager.Instance, "_dialogueQueue"));
     }
 
     [Fact]

@@ -153,7 +153,6 @@ namespace UnityEngine
         [NonSerialized] internal bool activeSelfValue = true;
         [NonSerialized] internal bool prefab;
         [NonSerialized] internal bool keepOnLoad;
-        [NonSerialized] internal bool woken;
 
         public int layer;
         public string tag = "Untagged";
