@@ -94,6 +94,13 @@ public class SiteTests
         Assert.DoesNotContain("TaskPopupContainer", game.Do("rclick Ground"));
         Assert.Contains("CrossMark2: image", game.Do("click FieldBarriers"));
         Assert.DoesNotContain("TaskPopupContainer", game.Do("click Ground"));
+
+        TurvavalliTask berm = Session.Task<TurvavalliTask>("Berm");
+        screen = game.Do("click Berm");
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.Contains($"Answer{berm.buttonOrder[i] + 1}Letter: \"{"ABC"[i]}\"", screen);
+        }
     }
 
     [Fact]
