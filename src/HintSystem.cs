@@ -65,9 +65,13 @@ public class HintSystem : MonoBehaviour
         // Jos on kulunut tarpeeksi
         if(_hintTimer >= _hintTime)
         {
-            // GetTaskObject can return null if the phase is neither PreBlast nor PostBlast.
-            hintDialogue.Entries[0].Dialogue = task.TaskHint;
-            DialogueManager.Instance.StartSmallDialogue(hintDialogue, true);
+            // GetTaskObject returns null if the phase is neither PreBlast nor PostBlast; then
+            // nothing is shown.
+            if (task != null)
+            {
+                hintDialogue.Entries[0].Dialogue = task.TaskHint;
+                DialogueManager.Instance.StartSmallDialogue(hintDialogue, true);
+            }
             _hintTimer = 0.0f;
         }
     }

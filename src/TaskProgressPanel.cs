@@ -170,7 +170,7 @@ public class TaskProgressPanel : MonoBehaviour, IPointerExitHandler
                 if (selectedObject._RandomizeButtonOrder)
                 {
                     answer = taskDataList[i].CorrectAnswer;
-                    selectedTask = selectedObject.buttonOrder[taskDataList[i].TaskNumber - 1] + 1;
+                    selectedTask = selectedObject.buttonOrder.IndexOf(taskDataList[i].TaskNumber - 1) + 1;
                 }
                 else
                 {

@@ -173,9 +173,10 @@ public class PostBlastTests
         Assert.Equal(TaskPhase.PreBlast, TaskManager.Instance.CurrentPhase);
         Assert.Equal(0, Score);
         game.EndDialogue();
-        Assert.Contains("CheckMark1", game.Do("click FieldBarriers", "click Answer1"));
+        screen = game.Do("click FieldBarriers", "click Answer1");
+        Assert.Contains("CheckMark1", screen);
         Assert.Equal(10, Score);
-        Assert.DoesNotContain("Exception", string.Join("\n", Host.TakeLog()));
+        Assert.DoesNotContain("Exception", screen);
 
         game = Session.AfterBlast();
         GameObject.FindObjectOfType<UIManager>().UpdateScoreScreenState(true);

@@ -122,6 +122,12 @@ public class SiteTests
         screen = game.Do("click FieldBarriers", "click A", "wait 3");
         Assert.Equal("Pressed", handle.LastTrigger);
         Assert.Contains("ProgressFill: image fill 0.07", screen);
+
+        // A shuffled three-answer task: the history names the row the popup lettered.
+        string letter = Regex.Match(game.Do("click Berm"), "Answer3Letter: \"(.)\"").Groups[1].Value;
+        screen = game.Do("click Answer3", "move Ground", "move Handle(Clone)#2");
+        Assert.Contains("HistoryLetter: \"" + letter + "\"", screen);
+        Assert.Contains($"ProgressRow{"ABC".IndexOf(letter) + 1}NotOk: image", screen);
     }
 
     [Fact]
@@ -137,6 +143,11 @@ public class SiteTests
         Assert.Contains(hint, game.Do("click TvButton"));
 
         Assert.DoesNotContain("SmallTextPanel", game.Do("click FieldBarriers", "click A"));
+
+        // Waiting at the blast button there is no task to hint.
+        screen = Session.ReadyToBlast().Do("wait 31");
+        Assert.DoesNotContain("SmallTextPanel", screen);
+        Assert.DoesNotContain("Exception", screen);
     }
 
     [Fact]
