@@ -124,6 +124,10 @@ public static partial class MainScene
         // A boom across the site road: a decoy whose beam turns open or closed.
         TaskOpenClose boom = Task<TaskOpenClose>("Boom", Centre + new Vector3(5, 1, 47), new Vector3(3, 2, 3), TaskPhase.PreBlast, "boom", 1);
         boom.BluffObject = true;
-        boom.Set("beamObject", Prop("BoomBeam", Centre + new Vector3(10, 2, 47), boom.transform));
+        // The beam turns about its hinge at the post, so the bar swings up and down.
+        GameObject hinge = Build.Object("BoomHinge", boom.transform);
+        hinge.transform.position = Centre + new Vector3(5, 2, 47);
+        Prop("BoomBeam", Centre + new Vector3(10, 2, 47), hinge.transform);
+        boom.Set("beamObject", hinge);
     }
 }

@@ -110,14 +110,15 @@ public static partial class MainScene
         deer.AddComponent<Rigidbody>();
         Outline(deer);
         Host.Prefab(deer);
-        ReindeerTask herd = Task<ReindeerTask>("Herd", Centre + new Vector3(60, 2, 20), new Vector3(4, 4, 4), TaskPhase.PreBlast, "herd", 1);
+        // The herd's own box lies flat on the ground, so a reindeer standing on it is what the pointer meets.
+        ReindeerTask herd = Task<ReindeerTask>("Herd", Centre + new Vector3(60, 0.1f, 20), new Vector3(4, 0.2f, 4), TaskPhase.PreBlast, "herd", 1);
         herd.Set("_reindeerObj", deer).Set("_reindeerCount", 3).Set("_reindeerRadius", 5f)
             .Set("_targetObjectList", new List<TargetObject> { Target("HerdArea", Centre + new Vector3(60, 0, 20), new Vector3(24, 10, 24), false, herd.transform, true).GetComponent<TargetObject>() });
         herd.gameObject.AddComponent<ChangePositions>().Set("locations", new List<Location>
         {
-            new Location { Position = Centre + new Vector3(60, 2, 20), Rotation = Quaternion.identity },
-            new Location { Position = Centre + new Vector3(70, 2, 10), Rotation = Quaternion.identity },
-            new Location { Position = Centre + new Vector3(55, 2, 25), Rotation = Quaternion.identity },
+            new Location { Position = Centre + new Vector3(60, 0.1f, 20), Rotation = Quaternion.identity },
+            new Location { Position = Centre + new Vector3(70, 0.1f, 10), Rotation = Quaternion.identity },
+            new Location { Position = Centre + new Vector3(55, 0.1f, 25), Rotation = Quaternion.identity },
         });
 
         // The excavator in the pit, to be moved out before the blast.

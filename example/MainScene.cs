@@ -30,8 +30,9 @@ public static partial class MainScene
         TaskButtons();
         ExplodeButton explode = Explode();
         GameObject score = ScoreScreen();
-        Menus();
         DialogueManager dialogues = Dialogues(score.GetComponent<ScoreScreen>(), out GameObject smallPanel);
+        // The menus open over the dialogue.
+        Menus();
 
         CarCreator cars = Traffic();
         Build.Object("GameManager").AddComponent<GameManager>().Set("playerController", controller)
@@ -166,13 +167,15 @@ public static partial class MainScene
         List<TaskProgressPanelTask> rows = new List<TaskProgressPanelTask>();
         for (int i = 0; i < 3; i++)
         {
+            // The background and marks start off; an answer in the history switches them on.
             Image row = Build.Image("ProgressRow" + (i + 1), panel.transform, -40, 50 - i * 60, 520, 50);
+            Image ok = Build.Image("ProgressRow" + (i + 1) + "Ok", row.transform, 240, 0, 24, 24);
+            Image notOk = Build.Image("ProgressRow" + (i + 1) + "NotOk", row.transform, 240, 0, 24, 24);
+            row.enabled = ok.enabled = notOk.enabled = false;
             rows.Add(row.gameObject.AddComponent<TaskProgressPanelTask>()
                 .Set("letterText", Build.Text("ProgressRow" + (i + 1) + "Letter", row.transform, -230, 0))
                 .Set("taskText", Build.Text("ProgressRow" + (i + 1) + "Text", row.transform, 20, 0))
-                .Set("backgroundImage", row)
-                .Set("okImage", Build.Image("ProgressRow" + (i + 1) + "Ok", row.transform, 240, 0, 24, 24))
-                .Set("notOkImage", Build.Image("ProgressRow" + (i + 1) + "NotOk", row.transform, 240, 0, 24, 24)));
+                .Set("backgroundImage", row).Set("okImage", ok).Set("notOkImage", notOk));
         }
         GameObject history = Build.Ui("History", panel.transform, 290, 0, 50, 240);
         GameObject entry = Build.Ui("HistoryEntry", history.transform, 0, 0, 50, 30);

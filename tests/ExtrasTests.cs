@@ -187,11 +187,9 @@ public class ExtrasTests
     public void TheBoomsBeamTurnsOpenOrClosedWithTheAnswer()
     {
         Session game = Session.Site();
-        Transform beam = Session.Find<Transform>("BoomBeam");
-        game.Do("click Boom", "click Answer2", "wait 3");
-        Assert.Equal(90f, beam.eulerAngles.z, 0);
-        game.Do("click Answer1", "wait 3");
-        Assert.Equal(0f, beam.eulerAngles.z, 0);
+        Assert.Contains("BoomBeam (510.0, 2.0, 547.0)", game.Do());
+        Assert.Contains("BoomBeam (505.0, 7.0, 547.0)", game.Do("click Boom", "click Answer2", "wait 3"));
+        Assert.Contains("BoomBeam (510.0, 2.0, 547.0)", game.Do("click Answer1", "wait 3"));
         Assert.True(Session.Task<TaskOpenClose>("Boom").BluffObject);
     }
 

@@ -36,6 +36,8 @@ public class PreBlastTests
         ReindeerTask herd = Session.Find<ReindeerTask>("Herd");
         Assert.False(herd.CompletedCorrectly);
 
+        game.Do("drag Reindeer(Clone) HerdArea", "wait 3");
+        Assert.False(herd.CompletedCorrectly);
         Vector3 ground = new Vector3(500, 0, 500);
         float before = Vector3.Distance(herd.TaskObjectList[0].transform.position, ground);
         game.Do("drag Reindeer(Clone) Ground", "wait 3");

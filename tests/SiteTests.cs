@@ -116,6 +116,8 @@ public class SiteTests
         Assert.Contains("ProgressRow1Text: \"Sulje puomit\"", screen);
         Assert.Contains("ProgressRow2Text: \"Jätä puomit auki\"", screen);
         Assert.Contains("ProgressRow2NotOk: image", screen);
+        Assert.DoesNotContain("ProgressRow1Ok", screen);
+        Assert.DoesNotContain("ProgressRow3NotOk", screen);
         Assert.Contains("HistoryLetter: \"B\"", screen);
         Assert.DoesNotContain("TaskProgressPanel", game.Do("move Ground"));
 
@@ -153,7 +155,11 @@ public class SiteTests
     [Fact]
     public void TheMenusOpenOneAtATimeAndSwitchTheInput()
     {
-        Session game = Session.Site();
+        Session game = new Session();
+        game.Do("click Play", "key space 0.1", "wait 1");
+        Assert.Contains("WikiMenuPanel", game.Do("click WikiButton"));
+        Assert.DoesNotContain("WikiMenuPanel", game.Do("click CloseWikiMenu"));
+        game.EndDialogue();
         Assert.Contains("IngameMenuPanel", game.Do("click MenuButton"));
         Assert.Equal("Explosion", Session.InputMap);
         Assert.DoesNotContain("WikiMenuPanel", game.Do("click WikiButton"));
