@@ -209,6 +209,8 @@ public static partial class MainScene
         AudioSource horn = Build.Object("CarHorn", car.transform).AddComponent<AudioSource>();
         horn.clip = AudioClip.Create("Horn", 44100, 1, 44100, false);
         ParticleSystem anger = Build.Object("CarAnger", car.transform).AddComponent<ParticleSystem>();
+        anger.playOnAwake = false;
+        anger.loop = true;
         car.AddComponent<CarNavMesh>().Set("_wayPoints", Way("CarWay", Road - 2, 870, 500, 100))
             .Set("_wayPointsFlipped", Way("CarWayBack", Road + 2, 130, 500, 900))
             .Set("_audioSourceEngine", engine).Set("_audioSourceHorn", horn).Set("_angerParticle", anger);

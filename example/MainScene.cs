@@ -46,9 +46,9 @@ public static partial class MainScene
         Build.Object("ScoreManager").AddComponent<ScoreManager>().Set("scoreScreen", score.GetComponent<ScoreScreen>());
         TaskOrderManager order = Build.Object("TaskOrderManager").AddComponent<TaskOrderManager>();
         GameObject dust = Build.Object("Dust");
-        dust.AddComponent<ParticleSystem>();
+        dust.AddComponent<ParticleSystem>().duration = 2f;
         GameObject clean = Build.Object("Clean");
-        clean.AddComponent<ParticleSystem>();
+        clean.AddComponent<ParticleSystem>().duration = 2f;
         Build.Object("ParticlePool").AddComponent<ParticlePool>().Set("_dustParticle", Host.Prefab(dust)).Set("_cleanParticle", Host.Prefab(clean));
         Build.Object("SceneDialogues").AddComponent<SceneDialogues>()
             .Set("gameIntroDialogues", new[]

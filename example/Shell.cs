@@ -4,6 +4,9 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.HighDefinition;
 using UnityEngine.UI;
 using UnityEngine.Video;
 
@@ -31,6 +34,9 @@ public class Shell
 
     public bool Done => Host.QuitRequested;
 
+    private const string Usage = "usage: wait S | look | click NAME | rclick NAME | move NAME | drag NAME NAME2 [middle|right|KEY]"
+        + " | key K S | scroll N | set NAME VALUE (a number, on or off, or an entry shown) | quit";
+
     /// <summary>Runs one command; returns what it prints.</summary>
     public string Execute(string line)
     {
@@ -39,7 +45,7 @@ public class Shell
         {
             return "";
         }
-        string Arg(int i) => i < words.Count ? words[i] : throw new ArgumentException("usage: see the README");
+        string Arg(int i) => i < words.Count ? words[i] : throw new ArgumentException(Usage);
         float Number(int i) => float.Parse(Arg(i), CultureInfo.InvariantCulture);
         try
         {
@@ -57,11 +63,13 @@ public class Shell
                     Click(Arg(1), 1);
                     return "";
                 case "move":
+                    // The pointer moves, then comes to rest.
                     Input.SetPointer(Locate(Arg(1)));
+                    Host.Frame();
                     Host.Frame();
                     return "";
                 case "drag":
-                    Drag(Arg(1), Arg(2), words.Count > 3 ? Array.IndexOf(Buttons, words[3]) : 0);
+                    Drag(Arg(1), Arg(2), words.Count > 3 ? words[3] : "left");
                     return "";
                 case "key":
                     Key(Arg(1), Number(2));
@@ -84,6 +92,10 @@ public class Shell
         catch (ArgumentException e)
         {
             return e.Message;
+        }
+        catch (FormatException)
+        {
+            return Usage;
         }
     }
 
@@ -172,16 +184,15 @@ public class Shell
 
     private static readonly string[] Buttons = { "left", "right", "middle" };
 
-    private static void Drag(string from, string to, int button)
+    /// <summary>Drags with a mouse button, or with a key held while the pointer moves.</summary>
+    private static void Drag(string from, string to, string held)
     {
-        if (button < 0)
-        {
-            throw new ArgumentException("The button is left, right or middle");
-        }
+        int button = Array.IndexOf(Buttons, held);
+        KeyCode key = button < 0 ? KeyOf(held) : KeyCode.None;
         Vector2 start = Locate(from), end = Locate(to);
         Input.SetPointer(start);
         Host.Frame();
-        Input.SetButton(button, true);
+        Hold(button, key, true);
         Host.Frame();
         int frames = Mathf.RoundToInt(1f / Host.FrameTime);
         for (int i = 1; i <= frames; i++)
@@ -189,14 +200,31 @@ public class Shell
             Input.SetPointer(start + (end - start) * ((float)i / frames));
             Host.Frame();
         }
-        Input.SetButton(button, false);
+        Hold(button, key, false);
         Host.Frame();
+    }
+
+    private static void Hold(int button, KeyCode key, bool down)
+    {
+        if (button >= 0)
+        {
+            Input.SetButton(button, down);
+        }
+        else
+        {
+            Input.SetKey(key, down);
+        }
+    }
+
+    private static KeyCode KeyOf(string name)
+    {
+        return name.ToLowerInvariant() == "shift" ? KeyCode.LeftShift
+            : Enum.TryParse(name, true, out KeyCode parsed) ? parsed : throw new ArgumentException("No key " + name);
     }
 
     private static void Key(string name, float seconds)
     {
-        KeyCode key = name.ToLowerInvariant() == "shift" ? KeyCode.LeftShift
-            : Enum.TryParse(name, true, out KeyCode parsed) ? parsed : throw new ArgumentException("No key " + name);
+        KeyCode key = KeyOf(name);
         Input.SetKey(key, true);
         Host.Frame();
         Host.Run(seconds - Host.FrameTime);
@@ -265,6 +293,10 @@ public class Shell
                 {
                     line += Describe(animator);
                 }
+                if (go.GetComponent<Animation>() is Animation animation && animation.enabled && animation.isPlaying)
+                {
+                    line += " animation " + animation.clip.name;
+                }
                 if (outlines.TryGetValue(go, out Color outline))
                 {
                     line += " outline " + outline;
@@ -283,6 +315,47 @@ public class Shell
             screen.AppendLine("World:");
         }
         world.ForEach(line => screen.AppendLine(line));
+        foreach (Camera other in UnityEngine.Object.FindObjectsOfType<Camera>())
+        {
+            if (other != camera && other.enabled)
+            {
+                Vector3 angles = other.transform.eulerAngles;
+                screen.AppendLine($"Camera {other.name}: at {other.transform.position}, pitch {angles.x:F1}, yaw {angles.y:F1}");
+            }
+        }
+        foreach (Volume volume in UnityEngine.Object.FindObjectsOfType<Volume>())
+        {
+            if (volume.enabled && volume.profile != null && volume.profile.TryGet(out HDRISky sky))
+            {
+                screen.AppendLine($"Sky: rotation {sky.rotation.value:F2}");
+            }
+        }
+        screen.AppendLine("Playing:");
+        foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+        {
+            if (source.enabled && source.clip != null && source.isPlaying)
+            {
+                screen.AppendLine($"  {source.name}: sound {source.clip.name}");
+            }
+        }
+        foreach (ParticleSystem particles in UnityEngine.Object.FindObjectsOfType<ParticleSystem>())
+        {
+            if (particles.enabled && particles.isPlaying)
+            {
+                screen.AppendLine($"  {particles.name}: particles at {particles.transform.position}");
+            }
+        }
+        // The mixer AudioSettings loads, its four groups in dB.
+        AudioMixer mixer = Resources.Load<AudioMixer>("AudioMixer");
+        List<string> levels = new List<string>();
+        foreach (string group in new[] { "Master", "Music", "Sfx", "Dialogue" })
+        {
+            if (mixer != null && mixer.GetFloat(group, out float level))
+            {
+                levels.Add($"{group} {level:F1} dB");
+            }
+        }
+        screen.AppendLine("Mixer: " + string.Join(", ", levels));
         screen.AppendLine("Log:");
         Host.TakeLog().ForEach(line => screen.AppendLine("  " + line));
         return screen.ToString().TrimEnd();

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Rendering;
-using UnityEngine.Rendering.HighDefinition;
 using Xunit;
 
 public class ExtrasTests
@@ -41,12 +41,11 @@ public class ExtrasTests
         Assert.NotEqual(direction.eulerAngles.y, ((Quaternion)Field(rig, "_cameraDirection")).eulerAngles.y);
         Assert.InRange(((Quaternion)Field(rig, "_cameraDirection")).eulerAngles.x, 24.99f, 89.91f);
 
-        float height = camera.position.y;
-        game.Do("key q 1");
-        Assert.True(camera.position.y < height, "Q lowers it");
-        height = camera.position.y;
-        game.Do("key e 1");
-        Assert.True(camera.position.y > height, "E raises it");
+        float Height(string screen) => float.Parse(Regex.Match(screen, @"Camera RigCamera: at \([\d.]+, ([\d.]+),").Groups[1].Value, CultureInfo.InvariantCulture);
+        float height = Height(game.Do());
+        Assert.True(Height(game.Do("key q 1")) < height, "Q lowers it");
+        height = Height(game.Do());
+        Assert.True(Height(game.Do("key e 1")) > height, "E raises it");
     }
 
     [Fact]
@@ -127,21 +126,17 @@ public class ExtrasTests
             Assert.Contains(barrel.position.x, new[] { 630f, 635f, 640f, 645f });
         }
 
-        Animation wave = Session.Find<Animation>("Windsock");
-        game.Do("wait 1.5");
-        Assert.False(wave.isPlaying);
-        game.Do("wait 2");
-        Assert.True(wave.isPlaying);
+        Assert.DoesNotContain("animation Wave", game.Do("wait 1.5"));
+        Assert.Matches(@"Windsock \(.*\) animation Wave", game.Do("wait 2"));
     }
 
     [Fact]
     public void TheSkyTurnsAHundredthOfADegreeAStep()
     {
         Session game = Session.Site();
-        Session.Find<Volume>("Sky").profile.TryGet(out HDRISky sky);
-        float before = sky.rotation.value;
-        game.Do("wait 1");
-        Assert.Equal(before + 0.5f, sky.rotation.value, 2);
+        float Sky(string screen) => float.Parse(Regex.Match(screen, @"Sky: rotation ([\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
+        float before = Sky(game.Do());
+        Assert.Equal(before + 0.5f, Sky(game.Do("wait 1")), 2);
     }
 
     [Fact]

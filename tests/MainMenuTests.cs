@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Audio;
 using Xunit;
 
 public class MainMenuTests
@@ -41,23 +40,13 @@ public class MainMenuTests
     public void AVolumeSliderSetsItsMixerLevelInDecibelsAndAllFourAreSaved()
     {
         Session game = new Session();
-        game.Do("click Settings", "set MasterVolume 0.1", "set MusicVolume 1", "set DialogueVolume 0.5");
-        Assert.True(Mixer().GetFloat("Master", out float master));
-        Assert.Equal(-20f, master, 3);
-        Assert.True(Mixer().GetFloat("Music", out float music));
-        Assert.Equal(0f, music, 3);
+        string screen = game.Do("click Settings", "set MasterVolume 0.1", "set MusicVolume 1", "set DialogueVolume 0.5");
+        Assert.Contains("Mixer: Master -20.0 dB, Music 0.0 dB, Sfx 0.0 dB, Dialogue -6.0 dB", screen);
 
-        string screen = game.Restart().Do("click Settings");
+        screen = game.Restart().Do("click Settings");
         Assert.Contains("MasterVolume: slider 0.1", screen);
         Assert.Contains("DialogueVolume: slider 0.5", screen);
-        Assert.True(Mixer().GetFloat("Dialogue", out float dialogue));
-        Assert.Equal(-6.0206f, dialogue, 3);
-    }
-
-    private static AudioMixer Mixer()
-    {
-        AudioSettings settings = Session.Find<AudioSettings>("SettingsMenu");
-        return (AudioMixer)typeof(AudioSettings).GetField("_audioMixer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(settings);
+        Assert.Contains("Mixer: Master -20.0 dB, Music 0.0 dB, Sfx 0.0 dB, Dialogue -6.0 dB", screen);
     }
 
     [Fact]

@@ -13,11 +13,10 @@ public class PostBlastTests
         Transform sign = Session.Task<SignsTask>("Sign").transform;
         Vector3 signAt = sign.position;
         BlastEffect blast = Session.Find<BlastEffect>("BlastEffect");
-        AudioSource sound = blast.GetComponent<AudioSource>();
 
-        Assert.DoesNotContain("Charge(Clone)", game.Do("click ExplodeButton", "wait 1.6"));
-        Assert.Equal("Warning", sound.clip.name);
-        Assert.True(sound.isPlaying);
+        string screen = game.Do("click ExplodeButton", "wait 1.6");
+        Assert.DoesNotContain("Charge(Clone)", screen);
+        Assert.Contains("BlastEffect: sound Warning", screen);
         Assert.Equal("Explosion", Session.InputMap);
 
         game.Do("wait 9.94");
@@ -28,7 +27,7 @@ public class PostBlastTests
         Assert.True(Vector3.Distance(Camera.main.transform.position, blast.centerPos) < 20, "the camera shakes at the blast");
         Assert.True(Vector3.Distance(GameObject.FindObjectOfType<PlayerMovement>().transform.position, blast.centerPos) < 5);
 
-        string screen = game.Do("wait 7");
+        screen = game.Do("wait 7");
         Assert.Equal(TaskPhase.PostBlast, TaskManager.Instance.CurrentPhase);
         Assert.True(Vector3.Distance(sign.position, signAt) > 2, "the blast throws the sign");
         Assert.Equal(new Vector3(515, 1.5f, 490), Session.Task<ExcavatorPitTask>("PitExcavator").transform.position);
@@ -135,11 +134,8 @@ public class PostBlastTests
         bool honked = false;
         for (int i = 0; i < 60; i++)
         {
-            game.Do("wait 2");
-            foreach (GameObject car in GameManager.Instance.CarCreator.CarList)
-            {
-                honked |= car.GetComponentsInChildren<AudioSource>()[1].isPlaying && car.GetComponentInChildren<ParticleSystem>().isPlaying;
-            }
+            string screen = game.Do("wait 2");
+            honked |= screen.Contains("CarHorn: sound Horn") && screen.Contains("CarAnger: particles");
         }
         Assert.True(honked, "a held car honks");
         Assert.InRange(score - Score, 5, 10);

@@ -75,6 +75,11 @@ public class SiteTests
         Assert.Equal(15f, ((Quaternion)Field(movement, "_cameraDirection")).eulerAngles.x, 2);
         game.Do("drag MenuButton BuildButton middle");
         Assert.Equal(89.9f, ((Quaternion)Field(movement, "_cameraDirection")).eulerAngles.x, 2);
+
+        // Q held turns the view as the middle button does.
+        string Yaw(string screen) => Regex.Match(screen, @"World: seen from .*, yaw ([\d.]+)").Groups[1].Value;
+        string yaw = Yaw(game.Do());
+        Assert.NotEqual(yaw, Yaw(game.Do("drag Ground MenuButton q")));
     }
 
     [Fact]

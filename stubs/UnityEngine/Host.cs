@@ -126,6 +126,7 @@ namespace UnityEngine
             Time.Reset();
             Physics.Reset();
             Input.Reset();
+            Resources.loaded.Clear();
         }
 
         /// <summary>One frame of the player loop.</summary>

@@ -88,18 +88,37 @@ namespace UnityEngine
         }
     }
 
-    public class ParticleSystem : Component
+    /// <summary>
+    /// Plays for its duration, or until stopped when it loops; with playOnAwake it starts when its
+    /// object is enabled. The host's scene sets these plainly, where the engine has its main module.
+    /// </summary>
+    public class ParticleSystem : Behaviour
     {
-        public bool isPlaying { get; private set; }
+        public bool playOnAwake = true;
+        public bool loop;
+        public float duration = 5f;
+        private bool playing;
+        private float startTime;
+
+        public bool isPlaying => playing && (loop || Time.time < startTime + duration);
+
+        private void OnEnable()
+        {
+            if (playOnAwake)
+            {
+                Play();
+            }
+        }
 
         public void Play()
         {
-            isPlaying = true;
+            playing = true;
+            startTime = Time.time;
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            playing = false;
         }
     }
 }

@@ -222,9 +222,16 @@ namespace UnityEngine
     {
         public static string Folder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
+        // One asset a path, as the engine hands back the same asset for the same path.
+        internal static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
         public static Object Load(string path)
         {
             string file = Path.Combine(Folder, path);
+            if (loaded.TryGetValue(file, out Object found))
+            {
+                return found;
+            }
             Object asset = null;
             if (File.Exists(file + ".json"))
             {
@@ -241,6 +248,7 @@ namespace UnityEngine
             if (asset != null)
             {
                 asset.name = Path.GetFileName(path);
+                loaded[file] = asset;
             }
             return asset;
         }
