@@ -11,7 +11,8 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class MainScene
 {
-    private static WheelCollider[] Wheels(GameObject vehicle)
+    /// <summary>Four wheels under the vehicle, front ones ahead; then the vehicle turns to face its way.</summary>
+    private static WheelCollider[] Wheels(GameObject vehicle, float yaw)
     {
         WheelCollider[] wheels = new WheelCollider[4];
         string[] names = { "FrontLeft", "FrontRight", "RearLeft", "RearRight" };
@@ -21,7 +22,16 @@ public static partial class MainScene
             wheel.transform.position = vehicle.transform.position + new Vector3(i % 2 == 0 ? -1 : 1, -0.5f, i < 2 ? 1.5f : -1.5f);
             wheels[i] = wheel.AddComponent<WheelCollider>();
         }
+        vehicle.transform.rotation = Quaternion.Euler(0, yaw, 0);
         return wheels;
+    }
+
+    // A vehicle's body: heavy enough that its wheels' torque gives a walking pace against the drag.
+    private static void Body(GameObject vehicle)
+    {
+        Rigidbody body = vehicle.AddComponent<Rigidbody>();
+        body.mass = 400;
+        body.drag = 0.6f;
     }
 
     private static void Extras(Transform sideButtons)
@@ -49,8 +59,8 @@ public static partial class MainScene
         agent.AddComponent<NavMeshAgent>();
         Host.Prefab(agent);
         GameObject patrolCar = Build.Box("PatrolCar", new Vector3(620, 0.85f, 470), new Vector3(2, 1.5f, 4));
-        patrolCar.AddComponent<Rigidbody>();
-        WheelCollider[] patrolWheels = Wheels(patrolCar);
+        Body(patrolCar);
+        WheelCollider[] patrolWheels = Wheels(patrolCar, 90);
         patrolCar.AddComponent<Patrol>().Set("patrolPoints", patrolPoints).Set("agentDistanceToCar", 10f).Set("agentDistanceToWP", 3f)
             .Set("agentPrefab", agent).Set("frontLeftWheel", patrolWheels[0]).Set("frontRightWheel", patrolWheels[1])
             .Set("rearLeftWheel", patrolWheels[2]).Set("rearRightWheel", patrolWheels[3]);
@@ -65,9 +75,9 @@ public static partial class MainScene
         // A loader sent by clicks on the terrain once selected, with its destination marker, and an
         // older tractor that steers for the click itself.
         GameObject loader = Build.Box("Loader", new Vector3(660, 1.1f, 515), new Vector3(3, 2, 5));
-        loader.AddComponent<Rigidbody>();
+        Body(loader);
         loader.AddComponent<NavMeshAgent>();
-        WheelCollider[] loaderWheels = Wheels(loader);
+        WheelCollider[] loaderWheels = Wheels(loader, 214);
         loader.AddComponent<MoveToPosition>().Set("frontLeftWheel", loaderWheels[0]).Set("frontRightWheel", loaderWheels[1])
             .Set("rearLeftWheel", loaderWheels[2]).Set("rearRightWheel", loaderWheels[3]);
         GameObject destination = Prop("LoaderDestination", new Vector3(660, 0.2f, 522), loader.transform);
@@ -76,7 +86,8 @@ public static partial class MainScene
         loader.AddComponent<VehicleObjectManager>();
 
         GameObject tractor = Build.Box("Tractor", new Vector3(675, 1.1f, 525), new Vector3(2, 2, 3));
-        WheelCollider[] tractorWheels = Wheels(tractor);
+        Body(tractor);
+        WheelCollider[] tractorWheels = Wheels(tractor, 0);
         tractor.AddComponent<CarControllerOld>().Set("frontDriverWheel", tractorWheels[0]).Set("frontPassengerWheel", tractorWheels[1])
             .Set("rearDriverWheel", tractorWheels[2]).Set("rearPassengerWheel", tractorWheels[3])
             .Set("frontWheels", Prop("TractorFrontWheels", tractor.transform.position + new Vector3(0, -0.5f, 1), tractor.transform).transform)

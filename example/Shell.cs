@@ -157,14 +157,19 @@ public class Shell
     private static Vector2 Locate(string name)
     {
         GameObject go = Find(name);
+        Vector3 screen;
         if (go.transform is RectTransform rect)
         {
-            return rect.position;
+            Rect r = rect.ScreenRect;
+            screen = new Vector3(r.x + r.width / 2, r.y + r.height / 2, 1);
         }
-        // A solid object is aimed at its middle; an area is marked on the ground.
-        Collider collider = go.GetComponent<Collider>();
-        Vector3 point = collider != null && !collider.isTrigger ? collider.bounds.center : go.transform.position;
-        Vector3 screen = Camera.main.WorldToScreenPoint(point);
+        else
+        {
+            // A solid object is aimed at its middle; an area is marked on the ground.
+            Collider collider = go.GetComponent<Collider>();
+            Vector3 point = collider != null && !collider.isTrigger ? collider.bounds.center : go.transform.position;
+            screen = Camera.main.WorldToScreenPoint(point);
+        }
         if (screen.z <= 0 || screen.x < 0 || screen.y < 0 || screen.x > Screen.width || screen.y > Screen.height)
         {
             throw new ArgumentException(name + " is not on screen");

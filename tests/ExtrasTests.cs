@@ -69,20 +69,23 @@ public class ExtrasTests
         Patrol patrol = Session.Find<Patrol>("PatrolCar");
         WheelCollider front = (WheelCollider)Field(patrol, "frontLeftWheel");
         game.Do("wait 3");
-        float lead = Vector3.Distance(patrol.Agent.transform.position, patrol.transform.position);
-        Assert.InRange(lead, 10f, 12f);
-        Assert.True(patrol.Agent.isStopped, "the agent waits at its leash");
-        Assert.NotEqual(0f, front.steerAngle);
         Assert.Equal(100f, front.motorTorque);
 
+        // The wheels drive the car after its agent by the second point into the stop zone, where it brakes and stays.
+        bool passed = false;
+        for (int i = 0; i < 30; i++)
+        {
+            game.Do("wait 1");
+            passed |= Vector3.Distance(patrol.transform.position, Session.Find<Transform>("PatrolPoint2").position) < 5;
+        }
+        Assert.True(passed, "the car goes round by its points");
         Vector3 parked = patrol.transform.position;
-        patrol.transform.position = Session.Find<Transform>("StopZone").position;
-        game.Do("wait 0.1");
+        Assert.True(Session.Find<BoxCollider>("StopZone").bounds.Intersects(patrol.GetComponent<BoxCollider>().bounds), "the car stops in the stop zone");
         Assert.Equal(150f, front.brakeTorque);
         Assert.Equal(0f, front.motorTorque);
-        patrol.transform.position = parked;
-        game.Do("wait 0.1");
-        Assert.Equal(0f, front.brakeTorque);
+        game.Do("wait 5");
+        Assert.Equal(parked, patrol.transform.position);
+        Assert.True(patrol.Agent.isStopped, "the agent waits at its leash");
     }
 
     [Fact]
@@ -101,13 +104,18 @@ public class ExtrasTests
 
         loader.SetSelected();
         tractor.IsSelected = true;
-        game.Do("click Terrain", "wait 3");
+        string screen = game.Do("click Terrain", "wait 3");
         Vector3 terrain = new Vector3(650, 0.1f, 500);
         Assert.True(Vector3.Distance(drive.TargetPos, terrain) < 3);
         Assert.True(Vector3.Distance(destination.position, terrain) < Vector3.Distance(start, terrain) - 3, "the destination marker drives for the click");
         Assert.Equal(100f, ((WheelCollider)Field(drive, "rearLeftWheel")).motorTorque);
         Assert.Equal(100f, ((WheelCollider)Field(tractor, "frontDriverWheel")).motorTorque);
-        Assert.DoesNotContain("Exception", string.Join("\n", Host.TakeLog()));
+        Assert.DoesNotContain("Exception", screen);
+        Vector3 from = tractor.transform.position;
+        game.Do("wait 10");
+        Assert.False(drive.IsMoving);
+        Assert.True(Vector3.Distance(loader.transform.position, terrain) < 3, "the loader drives to the click and stops");
+        Assert.True(Vector3.Distance(tractor.transform.position, from) > 5, "the tractor drives too");
 
         loader.ClearSelection();
         Vector3 target = drive.TargetPos;

@@ -61,10 +61,16 @@ public class MainMenuTests
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.Equal(1280, Screen.width);
         Assert.Equal("1280x720", PlayerPrefs.GetString("Resolution"));
+        // The layout scales with the screen: the buttons near its edges are still there to click.
+        Assert.Contains("English: button", game.Do());
+        Assert.Contains("PlayLabel: \"Play\"", game.Do("click English"));
 
-        Assert.Contains("MouseSensitivity: slider 2.5", game.Restart().Do("click Settings"));
+        screen = game.Restart().Do("click Settings");
+        Assert.Contains("MouseSensitivity: slider 2.5", screen);
+        Assert.Contains("Fullscreen: toggle off", screen);
+        Assert.Contains("Quality: dropdown Low of 3", screen);
+        Assert.Contains("Resolution: dropdown 1280x720 of 3", screen);
         Assert.Equal(2.5f, PlayerPrefs.GetFloat("MouseSensitivity"));
-        Screen.SetResolution(1920, 1080, true);
     }
 
     [Fact]

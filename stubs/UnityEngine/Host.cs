@@ -127,6 +127,7 @@ namespace UnityEngine
             Physics.Reset();
             Input.Reset();
             Resources.loaded.Clear();
+            PlayerPrefs.Reset();
         }
 
         /// <summary>One frame of the player loop.</summary>

@@ -1,7 +1,9 @@
 // A stand-in of the Unity engine API: plain physics. Colliders are world-aligned boxes; rays and
 // sphere casts hit the nearest enabled collider of an active object; bodies fall and come to rest
 // on top of a collider below them, where friction slows them to a stop; triggers report boxes
-// that start or stop meeting them.
+// that start or stop meeting them. A body's wheels drive it: their motor torque pushes it along its
+// forward axis, their brake torque slows it, and the front wheels' steer angle turns it at a rate
+// that grows with its speed; no suspension or grip.
 using System;
 using System.Collections.Generic;
 
@@ -105,12 +107,13 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Holds the values a vehicle script sets; there is no wheel physics.</summary>
+    /// <summary>Holds the values a vehicle script sets; its body's step drives by them.</summary>
     public class WheelCollider : Collider
     {
         public float steerAngle;
         public float motorTorque;
         public float brakeTorque;
+        public float radius = 0.5f;
 
         public void GetWorldPose(out Vector3 pos, out Quaternion quat)
         {
@@ -129,6 +132,7 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
         public float mass = 1f;
+        public float drag;
         public Vector3 centerOfMass;
         public RigidbodyConstraints constraints;
 
@@ -174,6 +178,8 @@ namespace UnityEngine
             {
                 velocity += Physics.gravity * dt;
             }
+            bool rolling = Drive(dt);
+            velocity *= 1f / (1f + drag * dt);
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
@@ -189,12 +195,51 @@ namespace UnityEngine
             }
             if (velocity.y <= 0)
             {
-                Land(own, before);
+                Land(own, before, rolling);
             }
         }
 
-        // A falling body stops on the highest collider top below its old centre that it meets.
-        private void Land(Collider own, Bounds before)
+        // The wheels under the body: forces at their rims along the forward axis, and a turn as a
+        // wheel base of the front and rear wheels' distance steered by the front wheels' mean angle.
+        private bool Drive(float dt)
+        {
+            WheelCollider[] wheels = GetComponentsInChildren<WheelCollider>();
+            if (wheels.Length == 0)
+            {
+                return false;
+            }
+            float push = 0, brake = 0, steer = 0, front = 0, rear = 0;
+            int fronts = 0;
+            foreach (WheelCollider wheel in wheels)
+            {
+                push += wheel.motorTorque / wheel.radius;
+                brake += wheel.brakeTorque / wheel.radius;
+                float z = transform.InverseTransformPoint(wheel.transform.position).z;
+                if (z > 0)
+                {
+                    steer += wheel.steerAngle;
+                    front += z;
+                    fronts++;
+                }
+                else
+                {
+                    rear += z;
+                }
+            }
+            Vector3 forward = transform.forward;
+            float speed = Vector3.Dot(velocity, forward) + push / mass * dt;
+            float slowing = brake / mass * dt;
+            speed = Mathf.Abs(speed) > slowing ? speed - Mathf.Sign(speed) * slowing : 0;
+            float wheelBase = fronts > 0 && fronts < wheels.Length ? front / fronts - rear / (wheels.Length - fronts) : 2f;
+            float turn = fronts > 0 ? speed * (float)Math.Tan(steer / fronts * Mathf.Deg2Rad) / wheelBase * Mathf.Rad2Deg * dt : 0;
+            transform.rotation = Quaternion.Euler(0, turn, 0) * transform.rotation;
+            velocity = transform.forward * speed + Vector3.up * velocity.y;
+            return true;
+        }
+
+        // A falling body stops on the highest collider top below its old centre that it meets;
+        // a body on its wheels rolls on.
+        private void Land(Collider own, Bounds before, bool rolling)
         {
             Bounds now = own != null ? own.bounds : new Bounds(position, Vector3.zero);
             float bottom = now.min.y;
@@ -216,7 +261,7 @@ namespace UnityEngine
             {
                 // Resting on the collider: no more fall, and friction slows what slides or turns.
                 transform.position += Vector3.up * (top.Value - bottom);
-                float slowing = Friction * Time.fixedDeltaTime;
+                float slowing = rolling ? 0 : Friction * Time.fixedDeltaTime;
                 Vector3 sliding = new Vector3(velocity.x, 0, velocity.z);
                 velocity = sliding.magnitude > slowing ? sliding - sliding.normalized * slowing : Vector3.zero;
                 angularVelocity = angularVelocity.magnitude > slowing ? angularVelocity - angularVelocity.normalized * slowing : Vector3.zero;

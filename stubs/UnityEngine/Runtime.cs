@@ -1,5 +1,6 @@
 // A stand-in of the Unity engine API: time, the log, the application, the screen, saved settings,
-// resources and JSON.
+// resources and JSON. The window's size and mode and the quality level are kept in the saved
+// settings file beside PlayerPrefs and come back on a new start, as the player keeps them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,7 +80,11 @@ namespace UnityEngine
         public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
     }
 
-    /// <summary>A 1920 by 1080 display with a few modes; the window takes the mode it is given.</summary>
+    /// <summary>
+    /// A 1920 by 1080 display with a few modes; the window takes the mode it is given. The window's
+    /// size and mode are kept with the saved settings and come back on a new start, as the player
+    /// keeps them.
+    /// </summary>
     public static class Screen
     {
         private static readonly Resolution[] modes =
@@ -91,34 +96,37 @@ namespace UnityEngine
             new Resolution { width = 1920, height = 1080, refreshRate = 144 },
         };
 
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
+        public static int width => (int)PlayerPrefs.GetFloat("Screen width", 1920);
+        public static int height => (int)PlayerPrefs.GetFloat("Screen height", 1080);
+        public static bool fullScreen
+        {
+            get => PlayerPrefs.GetFloat("Screen fullscreen", 1) == 1;
+            set => PlayerPrefs.Keep("Screen fullscreen", value ? 1 : 0);
+        }
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => (Resolution[])modes.Clone();
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            Screen.width = width;
-            Screen.height = height;
+            PlayerPrefs.Keep("Screen width", width);
+            PlayerPrefs.Keep("Screen height", height);
             fullScreen = fullscreen;
         }
     }
 
+    /// <summary>Three levels; the level is kept with the saved settings, as the window is.</summary>
     public static class QualitySettings
     {
-        private static int level = 2;
-
         public static string[] names => new[] { "Low", "Medium", "High" };
 
         public static int GetQualityLevel()
         {
-            return level;
+            return (int)PlayerPrefs.GetFloat("Quality level", 2);
         }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
-            level = Mathf.Clamp(index, 0, names.Length - 1);
+            PlayerPrefs.Keep("Quality level", Mathf.Clamp(index, 0, names.Length - 1));
         }
     }
 
@@ -196,6 +204,19 @@ namespace UnityEngine
         {
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+        }
+
+        /// <summary>A new start reads the saved file again.</summary>
+        internal static void Reset()
+        {
+            values = null;
+        }
+
+        /// <summary>Sets and saves a value the engine keeps for itself (the window, the quality level).</summary>
+        internal static void Keep(string key, float value)
+        {
+            SetFloat(key, value);
+            Save();
         }
     }
 

@@ -1,4 +1,5 @@
-// A stand-in of the Unity engine API: the transform tree and the UI rectangle.
+// A stand-in of the Unity engine API: the transform tree and the UI rectangle, laid out for 1920 by
+// 1080 and scaled with the screen's size, as a canvas scaled with the screen size is.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -161,8 +162,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A UI element's rectangle. Its world position is its centre in screen pixels, as on an
-    /// overlay canvas, and anchoredPosition is its local x and y.
+    /// A UI element's rectangle. Its world position is its centre in pixels of a 1920 by 1080
+    /// overlay canvas, scaled with the screen's size, and anchoredPosition is its local x and y.
     /// </summary>
     public class RectTransform : Transform
     {
@@ -178,15 +179,16 @@ namespace UnityEngine
 
         public Rect rect => new Rect(-sizeDeltaValue.x / 2, -sizeDeltaValue.y / 2, sizeDeltaValue.x, sizeDeltaValue.y);
 
-        /// <summary>The element's rectangle on screen.</summary>
+        /// <summary>The element's rectangle on screen: the canvas scaled to the screen's size.</summary>
         public Rect ScreenRect
         {
             get
             {
                 Vector3 centre = position;
                 Vector3 scale = lossyScale;
-                float w = sizeDeltaValue.x * scale.x, h = sizeDeltaValue.y * scale.y;
-                return new Rect(centre.x - w / 2, centre.y - h / 2, w, h);
+                float sx = Screen.width / 1920f, sy = Screen.height / 1080f;
+                float w = sizeDeltaValue.x * scale.x * sx, h = sizeDeltaValue.y * scale.y * sy;
+                return new Rect(centre.x * sx - w / 2, centre.y * sy - h / 2, w, h);
             }
         }
     }
