@@ -246,12 +246,18 @@ public class Shell
         }
         else if (go.GetComponent<Toggle>() is Toggle toggle)
         {
-            toggle.isOn = value == "on" || value == "true" || value == "1";
+            // A value the control doesn't have is refused, and the usage line printed.
+            toggle.isOn = value == "on" || value == "true" || value == "1" ? true
+                : value == "off" || value == "false" || value == "0" ? false : throw new FormatException();
         }
         else if (go.GetComponent<Dropdown>() is Dropdown dropdown)
         {
             int index = dropdown.options.FindIndex(o => o.text == value);
-            dropdown.value = index >= 0 ? index : int.Parse(value);
+            if (index < 0 && (!int.TryParse(value, out index) || index < 0 || index >= dropdown.options.Count))
+            {
+                throw new FormatException();
+            }
+            dropdown.value = index;
         }
         else
         {
