@@ -86,6 +86,9 @@ public class ExtrasTests
         game.Do("wait 5");
         Assert.Equal(parked, patrol.transform.position);
         Assert.True(patrol.Agent.isStopped, "the agent waits at its leash");
+        patrol.transform.position = parked + Vector3.left * 20;
+        game.Do("wait 0.1");
+        Assert.Equal(0f, front.brakeTorque);
     }
 
     [Fact]
