@@ -162,7 +162,9 @@ public static partial class MainScene
     {
         GameObject excavator = Build.Box("Excavator", Centre + new Vector3(40, 1.5f, -10), new Vector3(4, 3, 7));
         excavator.AddComponent<NavMeshAgent>().speed = 10f;
-        Build.Object("ExcavatorEngine", excavator.transform).AddComponent<AudioSource>().loop = true;
+        AudioSource engine = Build.Object("ExcavatorEngine", excavator.transform).AddComponent<AudioSource>();
+        engine.clip = AudioClip.Create("Engine", 44100, 1, 44100, false);
+        engine.loop = true;
         excavator.AddComponent<ExcavatorNavMesh>();
     }
 
@@ -206,8 +208,11 @@ public static partial class MainScene
         agent.acceleration = 20f;
         agent.autoBraking = false;
         AudioSource engine = Build.Object("CarEngine", car.transform).AddComponent<AudioSource>();
+        engine.clip = AudioClip.Create("Engine", 44100, 1, 44100, false);
+        engine.loop = true;
         AudioSource horn = Build.Object("CarHorn", car.transform).AddComponent<AudioSource>();
         horn.clip = AudioClip.Create("Horn", 44100, 1, 44100, false);
+        horn.playOnAwake = false;
         ParticleSystem anger = Build.Object("CarAnger", car.transform).AddComponent<ParticleSystem>();
         anger.playOnAwake = false;
         anger.loop = true;

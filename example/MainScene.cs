@@ -315,7 +315,9 @@ public static partial class MainScene
         smallPanel.SetActive(false);
 
         GameObject manager = Build.Object("DialogueManager");
-        manager.AddComponent<AudioSource>().clip = AudioClip.Create("Blip", 2205, 1, 44100, false);
+        AudioSource blip = manager.AddComponent<AudioSource>();
+        blip.clip = AudioClip.Create("Blip", 2205, 1, 44100, false);
+        blip.playOnAwake = false;
         return manager.AddComponent<DialogueManager>().Set("_scoreScreen", score).Set("_CharacterGameObjs", portraitObjects)
             .Set("_charTransform", character.rectTransform).Set("_diagTransform", dialogue.rectTransform).Set("_charImage", character)
             .Set("_darkPanel", dark).Set("_nameText", speaker).Set("_diagText", line)

@@ -346,7 +346,7 @@ public class Shell
         {
             if (source.enabled && source.clip != null && source.isPlaying)
             {
-                screen.AppendLine($"  {source.name}: sound {source.clip.name}");
+                screen.AppendLine($"  {source.name}: sound {source.clip.name}, pitch {source.pitch:F2}, volume {source.volume:F2}");
             }
         }
         foreach (ParticleSystem particles in UnityEngine.Object.FindObjectsOfType<ParticleSystem>())

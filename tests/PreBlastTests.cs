@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
@@ -87,14 +89,25 @@ public class PreBlastTests
         Transform excavator = Session.Find<ExcavatorNavMesh>("Excavator").transform;
         Vector3 parked = excavator.position;
         TurvavalliTask berm = Session.Find<TurvavalliTask>("Berm");
-        Assert.DoesNotContain("BermPiece1", game.Do("click Berm", "click Answer1", "wait 1"));
+        string screen = game.Do("click Berm", "click Answer1", "wait 1");
+        Assert.DoesNotContain("BermPiece1", screen);
         Assert.True(Vector3.Distance(excavator.position, parked) > 1, "the excavator sets off");
         Assert.False(berm.CompletedCorrectly);
+        Assert.InRange(EnginePitch(screen), 0.5f, 1f);
 
         Assert.Contains("BermPiece1", game.Do("wait 5"));
         Assert.True(berm.CompletedCorrectly);
         game.Do("wait 8");
         Assert.True(Vector3.Distance(excavator.position, parked) < 1, "the excavator is back");
+        Assert.InRange(EnginePitch(game.Do()), 0f, 0.2f);
+    }
+
+    /// <summary>The pitch of the excavator's engine as the screen shows it playing.</summary>
+    private static float EnginePitch(string screen)
+    {
+        Match line = Regex.Match(screen, @"ExcavatorEngine: sound Engine, pitch ([\d.]+)");
+        Assert.True(line.Success, "the excavator's engine plays");
+        return float.Parse(line.Groups[1].Value, CultureInfo.InvariantCulture);
     }
 
     [Fact]

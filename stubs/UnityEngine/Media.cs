@@ -14,9 +14,11 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>With playOnAwake it plays its clip when its object is enabled.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
+        public bool playOnAwake = true;
         public bool loop;
         public float pitch = 1f;
         public float volume = 1f;
@@ -24,6 +26,14 @@ namespace UnityEngine
         private float startTime;
 
         public bool isPlaying => playing && (loop || (clip != null && Time.time < startTime + clip.length));
+
+        private void OnEnable()
+        {
+            if (playOnAwake && clip != null)
+            {
+                Play();
+            }
+        }
 
         public void Play()
         {
