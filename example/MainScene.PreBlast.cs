@@ -92,6 +92,8 @@ public static partial class MainScene
             .Set("_correctPos", Point("WorkerSafeSpot", Centre + new Vector3(-70, 0, -15)).transform)
             .Set("_incorrectContainerPos", Point("WorkerContainerSpot", Centre + new Vector3(-60, 0, 12)).transform)
             .Set("_incorrectCliffPos", Point("WorkerCliffSpot", Centre + new Vector3(-15, 0, -15)).transform);
+        // The dialogue for the workers sent to the cliff.
+        workers.InCorrectDialogues.Add(Dialogue(Line(Character.TopiTerasvilla, Mood.Disappointed, "_workersWrong3")));
 
         // The berm, built by the excavator; its pieces are hidden until then.
         TurvavalliTask berm = Task<TurvavalliTask>("Berm", Centre + new Vector3(30, 1, 5), new Vector3(10, 2, 3), TaskPhase.PreBlast, "berm", 2);

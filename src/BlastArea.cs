@@ -21,8 +21,6 @@ public class BlastArea : MonoBehaviour
          
         if (this.taskObject == taskObject)
         {
-            // This throws if only SetTaskObject was called, because the list stays unassigned in
-            // that case.
             foreach(GameObject obj in taskGameObjectList)
             {
                 // for all task object GameObject inside Task;
@@ -45,13 +43,14 @@ public class BlastArea : MonoBehaviour
     }
 
     /// <summary>
-    /// This stores a single object but leaves the list untouched. CheckIfObjectIsInsideArea only
-    /// reads the list.
+    /// The single object also becomes the list that CheckIfObjectIsInsideArea reads, replacing
+    /// any earlier one.
     /// </summary>
     public void SetTaskObject(TaskObject taskOb, GameObject ob)
     {
         taskObject = taskOb;
         taskGameObject = ob;
+        taskGameObjectList = new List<GameObject> { ob };
         check = true;
     }
 }

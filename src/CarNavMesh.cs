@@ -69,7 +69,7 @@ public class CarNavMesh : MonoBehaviour
 
 
 		// With the barrier open during digging or post-blast, cars ignore the car ahead.
-		bool disableCars = TaskManager.Instance.CurrentPhase == TaskPhase.Digging && barrierTask.IsClosed == false || TaskManager.Instance.CurrentPhase == TaskPhase.PostBlast && barrierTask.IsClosed == false;
+		bool disableCars = TaskManager.Instance.CurrentPhase == TaskPhase.Digging && barrierTask.IsClosed == false || TaskManager.Instance.CurrentPhase == TaskPhase.PostBlast && barrierPostTask.IsClosed == false;
 
 		bool isObject = Physics.Raycast(transform.position, transform.forward, out RaycastHit hit, 35, mask);
 		CarNavMesh hitCar = hit.transform != null ? hit.transform.GetComponent<CarNavMesh>() : null;

@@ -77,6 +77,7 @@ public class DialogueManager : MonoBehaviour
     private GameObject _smallTextPanelGO;
     [SerializeField]
     private Text _smallTextPanelText;
+    private Coroutine _smallDialogueCoroutine;
 
     private void Awake()
     {
@@ -454,7 +455,8 @@ public class DialogueManager : MonoBehaviour
     }
     public void HideSmallDialogue()
     {
-        StopCoroutine(ShowSmallDialogue());
+        if (_smallDialogueCoroutine != null)
+            StopCoroutine(_smallDialogueCoroutine);
         _smallTextPanelGO.SetActive(false);
     }
 
@@ -504,13 +506,16 @@ public class DialogueManager : MonoBehaviour
             // Only the first entry is shown; the loop rewrites the same text.
             _smallTextPanelText.text = dialogue.Entries[0].Dialogue;
         }
-        StopCoroutine(ShowSmallDialogue());
-        StartCoroutine(ShowSmallDialogue(taskHint));
+        // The running hint timer is stopped, so it can't hide the new text early.
+        if (_smallDialogueCoroutine != null)
+            StopCoroutine(_smallDialogueCoroutine);
+        _smallDialogueCoroutine = StartCoroutine(ShowSmallDialogue(taskHint));
     }
 
     public void SetSmallDialogueActive()
     {
-        StopCoroutine(ShowSmallDialogue());
-        StartCoroutine(ShowSmallDialogue());
+        if (_smallDialogueCoroutine != null)
+            StopCoroutine(_smallDialogueCoroutine);
+        _smallDialogueCoroutine = StartCoroutine(ShowSmallDialogue());
     }
 }

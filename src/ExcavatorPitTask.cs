@@ -7,6 +7,9 @@ public class ExcavatorPitTask : TaskObject
 {
 	public override void TaskMoveCompleted()
 	{
+		// The task's own mode stays Move until it is deselected, so a drag that ends the task still
+		// drops the excavator on release.
+		TaskManager.Instance.TaskMode = TaskMode.None;
 		TaskHistoryManager.Instance.AddNewTask(this, 1, true, gameObject);
 		CompletedCorrectly = true;
 		DialogueManager.Instance.StartSmallDialogue(CorrectDialogue, true);

@@ -97,10 +97,11 @@ public class HintSystem : MonoBehaviour
         }
         else if (TaskManager.Instance.CurrentPhase == TaskPhase.PostBlast)
         {
-            // Index is the number of completed tasks, so it goes past the end once every task in
-            // the list is done.
+            // Index is the number of completed tasks; once every task in the list is done there is
+            // none to hint.
             int index = TaskOrderManager.Instance.CompletedCount;
-            newTask = TaskOrderManager.Instance.TaskObjectOrderList[index];
+            if (index < TaskOrderManager.Instance.TaskObjectOrderList.Count)
+                newTask = TaskOrderManager.Instance.TaskObjectOrderList[index];
         }
 
 

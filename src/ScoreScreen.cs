@@ -42,8 +42,6 @@ public class ScoreScreen : MonoBehaviour
     {
         _backgroundColor = new Color(1, 1, 1, 0);
 
-        _maxScore = ScoreManager.Instance.MaxScore;
-
         _cameraMovement = FindObjectOfType<CameraMovement>();
     }
 
@@ -76,6 +74,9 @@ public class ScoreScreen : MonoBehaviour
     IEnumerator ShowScoreScreen()
     {
         _isVisible = true;
+
+        // Read when the round ends, after ScoreManager has counted it at its start.
+        _maxScore = ScoreManager.Instance.MaxScore;
 
         TaskPopupMenu taskpopup = FindObjectOfType<TaskPopupMenu>();
 

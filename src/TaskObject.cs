@@ -63,6 +63,7 @@ public class TaskObject : MonoBehaviour
     //MID-CLICKING
     private Vector3 _mousePos;
     private bool _flipObject = false;
+    private bool _checkFlip = false;
     private bool _rotateObject = false;
 
     public int _incorrectAnswerCount;
@@ -149,7 +150,7 @@ public class TaskObject : MonoBehaviour
 
     public bool MultipleTasks { get => multipleTasks; set => multipleTasks = value; }
 
-    public bool FlipObject1 { get => _flipObject; set => _flipObject = value; }
+    public bool FlipObject1 { get => _checkFlip; set => _checkFlip = value; }
     #endregion
 
     private void OnValidate()
@@ -339,7 +340,9 @@ public class TaskObject : MonoBehaviour
     {
         if (this.transform.childCount > 0)
         {
-            for (int i = 0; i < this.transform.childCount; i++)
+            // Sized before the loop, as each created child adds to childCount.
+            highlightableObjects = new HighlightableObject[this.transform.childCount];
+            for (int i = 0; i < highlightableObjects.Length; i++)
             {
                 CreateChildObject(i);
             }
@@ -439,6 +442,8 @@ public class TaskObject : MonoBehaviour
 
         if (_rotateObject)
         {
+            // Straightening goes on until every body is within 5 degrees of upright.
+            _rotateObject = false;
             foreach (var rb in rigidbodys)
             {
                 // Get the current rotation of the object
@@ -455,7 +460,10 @@ public class TaskObject : MonoBehaviour
                 if (Quaternion.Angle(rb.rotation, Quaternion.Euler(targetRotation)) < 5)
                 {
                     rb.constraints = RigidbodyConstraints.FreezeRotation;
-                    _rotateObject = false;
+                }
+                else
+                {
+                    _rotateObject = true;
                 }
             }
         }

@@ -131,8 +131,7 @@ public class TaskOrderManager : MonoBehaviour
     {
         if (currentState == TaskOrderState.roadTask)
         {
-            // The increment is overwritten by the sync loop at the end whenever an unfinished
-            // non-bluff task remains.
+            // The increment is overwritten by the sync loop at the end.
             nextTargetId++;
             for (int i = 0; i < roadTaskOrderList.Count; i++)
             {
@@ -190,7 +189,9 @@ public class TaskOrderManager : MonoBehaviour
             }
         }
 
-        // sync targetIndex with task list, in case the order changed.
+        // sync targetIndex with task list, in case the order changed. With every task done it is
+        // the list's count.
+        nextTargetId = taskObjectOrderList.Count;
         for (int i = 0; i < taskObjectOrderList.Count; i++)
         {
             if (!taskObjectOrderList[i].CompletedCorrectly && !taskObjectOrderList[i].BluffObject)

@@ -76,7 +76,14 @@ public class TopsoilTask : TaskObject
 		}
 		else
 		{
-			// On a bluff, answer 2 is recorded as correct.
+			// On a bluff, answer 2 is the correct one and scores as such.
+			HasBeenAnsweredCorrectly = true;
+			TaskManager.Instance.TaskMode = TaskMode.None;
+			TaskMode = TaskMode.None;
+			if (canChangeScore)
+			{
+				ScoreManager.Instance.AddScore(10);
+			}
 			TaskHistoryManager.Instance.AddNewTask(this, 2, true, gameObject);
 			DialogueManager.Instance.StartSmallDialogue(CorrectDialogue, true);
 			CompletedCorrectly = true;

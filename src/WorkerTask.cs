@@ -90,7 +90,7 @@ public class WorkerTask : TaskObject
 
 			if (count == taskObjectList.Count)
 			{
-				DialogueManager.Instance.StartDialogueSingle(InCorrectDialogues[1]);
+				DialogueManager.Instance.StartDialogueSingle(InCorrectDialogues[2]);
 
 				foreach (GameObject workerObj in taskObjectList)
 				{

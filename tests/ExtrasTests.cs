@@ -163,9 +163,9 @@ public class ExtrasTests
         game.Do("click Workers", "click Answer1", "wait 20");
         Assert.False(area.CheckIfObjectIsInsideArea(workers));
 
-        BlastArea fresh = new GameObject("FreshArea").AddComponent<BlastArea>();
-        fresh.SetTaskObject(workers, workers.gameObject);
-        Assert.Throws<System.NullReferenceException>(() => fresh.CheckIfObjectIsInsideArea(workers));
+        // A single object is checked itself, not the list set before.
+        area.SetTaskObject(workers, workers.gameObject);
+        Assert.True(area.CheckIfObjectIsInsideArea(workers));
     }
 
     [Fact]
@@ -260,6 +260,11 @@ public class ExtrasTests
         Assert.False(crate.GetComponent<Rigidbody>().useGravity);
         crateTarget.EnableColliderAndGravity(true);
         Assert.True(crate.GetComponent<Collider>().enabled && crate.GetComponent<Rigidbody>().useGravity);
+
+        // Workers sent to the cliff come back, and the cliff's own dialogue shows.
+        Session.Find<WorkerTask>("Workers").ExecuteIncorrect3();
+        Assert.Contains("DialogueText: \"" + Session.Text("_workersWrong3") + "\"", game.Do("wait 10"));
+        game.EndDialogue();
 
         HoverPanel hover = Session.Find<HoverPanel>("HoverPanel");
         hover.ShowHighlight();

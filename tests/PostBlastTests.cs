@@ -100,20 +100,21 @@ public class PostBlastTests
         {
             TaskObject task = System.Array.Find(GameObject.FindObjectsOfType<TaskObject>(), t => t.name == name && t._taskPhase == TaskPhase.PostBlast);
             score = Score;
-            string screen = game.Do("click " + name, "click Answer1", "wait 4");
+            // A bluff's right answer, the first one given, is to leave it be.
+            string screen = game.Do("click " + name, task.BluffObject ? "click Answer2" : "click Answer1", "wait 4");
+            Assert.Equal(score + 10, Score);
             if (task.BluffObject)
             {
+                Assert.Contains("CheckMark2", screen);
+                screen = game.Do("click Ground", "click " + name, "click Answer1", "wait 4");
                 Assert.Contains("DialogueText: \"" + Session.Text("_" + (name == "FarExcavator" ? "excavatorAfter" : name == "Containers" ? "containersAfter" : "topsoil") + "Wrong2") + "\"", screen);
-                Assert.Equal(score, Score);
-                game.EndDialogue();
-                Assert.Contains("CheckMark2", game.Answer("click " + name, "click Answer2"));
+                Assert.Equal(score + 10, Score);
             }
             else
             {
                 Assert.True(task.CompletedCorrectly);
-                Assert.Equal(score + 10, Score);
-                game.EndDialogue();
             }
+            game.EndDialogue();
         }
         Assert.True(System.Array.Find(GameObject.FindObjectsOfType<TaskObject>(), t => t.name == "Containers" && t._taskPhase == TaskPhase.PostBlast).BluffObject == (seed == 1));
 
@@ -142,9 +143,15 @@ public class PostBlastTests
 
         game.ClearRoad();
         int opened = Score;
-        game.Do("wait 30");
+        // On the open road no car stops for the one ahead; they stop only at the road's ends.
+        BarrierPostblastTask barriers = Session.Task<BarrierPostblastTask>("RoadBarriers");
+        for (int step = 0; step < 600; step++)
+        {
+            game.Do("wait 0.1");
+            Assert.DoesNotContain(barriers.Vehicles, car => !car.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled && Mathf.Abs(car.transform.position.x - 500) < 300);
+        }
         Assert.Equal(opened, Score);
-        Assert.True(Session.Task<BarrierPostblastTask>("RoadBarriers").CompletedCorrectly);
+        Assert.True(barriers.CompletedCorrectly);
     }
 
     [Fact]

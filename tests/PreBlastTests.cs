@@ -53,9 +53,23 @@ public class PreBlastTests
         }
         Assert.True(herd.CompletedCorrectly);
 
+        // A reindeer left on its side is kicked up once and stood up when the herd is let go.
+        GameObject fallen = herd.TaskObjectList[0];
+        fallen.transform.rotation = Quaternion.Euler(0, 0, 90);
+        game.Do("drag Reindeer(Clone) Ground");
+        float peak = 0;
+        for (int i = 0; i < 60; i++)
+        {
+            peak = System.Math.Max(peak, fallen.transform.position.y);
+            game.Do("wait 0.05");
+        }
+        Assert.InRange(peak, 5f, 7f);
+        Assert.True(Vector3.Dot(fallen.transform.up, Vector3.up) > 0.99f, "stood up");
+
         ExcavatorPitTask pit = Session.Find<ExcavatorPitTask>("PitExcavator");
-        game.Do("click PitExcavator", "click Answer1", "drag PitExcavator PitExit", "wait 2");
+        screen = game.Do("click PitExcavator", "click Answer1", "drag PitExcavator PitExit", "wait 2");
         Assert.True(pit.CompletedCorrectly);
+        Assert.Contains("Cursor: system", screen);
         Assert.Equal(1.5f, pit.transform.position.y, 1);
     }
 

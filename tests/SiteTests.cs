@@ -97,6 +97,15 @@ public class SiteTests
 
         Assert.Contains("CrossMark2: image", game.Do("click B"));
         Assert.DoesNotContain("TaskPopupContainer", game.Do("rclick Ground"));
+
+        // A task whose child carries no outline gets one made for it.
+        GameObject pile = Build.Box("StonePile", MainScene.Centre + new Vector3(0, 1, -20), new Vector3(4, 2, 4), 10);
+        MainScene.Prop("PileStone", pile.transform.position, pile.transform);
+        TaskObject pileTask = pile.AddComponent<TaskObject>();
+        pile.AddComponent<TaskController>().Set("taskObjects", new System.Collections.Generic.List<TaskObject> { pileTask });
+        Assert.Matches(@"StonePile \(.*outline RGBA\(1\.00, 0\.50, 0\.17", game.Do("wait 0.1", "move StonePile"));
+        game.Do("move Ground");
+
         Assert.Contains("CrossMark2: image", game.Do("click FieldBarriers"));
         Assert.DoesNotContain("TaskPopupContainer", game.Do("click Ground"));
 
@@ -146,7 +155,9 @@ public class SiteTests
         string hint = "SmallText: \"" + HintSystem.Instance.SelectedTask.TaskHint + "\"";
         Assert.False(HintSystem.Instance.SelectedTask.BluffObject);
         Assert.Contains(hint, screen);
-        Assert.DoesNotContain(hint, game.Do("wait 16"));
+        // Shown again before its time is up, the hint stays its full time from then.
+        Assert.Contains(hint, game.Do("wait 10", "click TvButton", "wait 8"));
+        Assert.DoesNotContain(hint, game.Do("wait 8"));
         Assert.Contains(hint, game.Do("click TvButton"));
 
         Assert.DoesNotContain("SmallTextPanel", game.Do("click FieldBarriers", "click A"));
