@@ -114,9 +114,9 @@ public class CarController : MonoBehaviour
         Vector3 localPos = transform.InverseTransformPoint(agent.transform.position);
         float angle = Mathf.Atan2(localPos.x, localPos.z) * Mathf.Rad2Deg;
         // Scaling by 0.01 means a 45 degree bearing gives 0.45 of full lock, and only 100 degrees
-        // or more saturates. Multiplying by the speed sign flips steering when reversing; at zero
-        // speed Sign returns 1.
-        float steerAngle = Mathf.Clamp(angle * 0.01f, -1f, 1f) * Mathf.Sign(currentSpeed);
+        // or more saturates. Multiplying by the sign of the forward speed flips steering when
+        // reversing; at zero speed Sign returns 1.
+        float steerAngle = Mathf.Clamp(angle * 0.01f, -1f, 1f) * Mathf.Sign(Vector3.Dot(rbody.velocity, transform.forward));
 
         frontLeftWheel.steerAngle = Mathf.Clamp(steerAngle, -1f, 1f) * maxSteerAngle;
         frontRightWheel.steerAngle = Mathf.Clamp(steerAngle, -1f, 1f) * maxSteerAngle;

@@ -74,7 +74,7 @@ public class CursorController : MonoBehaviour
             hotSpot = Vector2.zero;
         }
 
-        Cursor.SetCursor(cursorTexture, Vector2.zero, cursorMode);
+        Cursor.SetCursor(cursorTexture, hotSpot, cursorMode);
     }
 
     // Special instance of cursor change when moving task

@@ -53,7 +53,7 @@ public class DraggableObject : MonoBehaviour
             }
 
         }
-        if (Input.GetMouseButtonUp(0))
+        if (Input.GetMouseButtonUp(0) && _isGrabbed)
         {
 
             _isGrabbed = false;

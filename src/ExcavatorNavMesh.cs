@@ -81,7 +81,7 @@ public class ExcavatorNavMesh : MonoBehaviour
         }
 
         audioSource.pitch = _pitch;
-        audioSource.volume = _volume * 5f;
+        audioSource.volume = _volume;
 
     }
 

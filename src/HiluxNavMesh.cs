@@ -105,6 +105,8 @@ public class HiluxNavMesh : MonoBehaviour
             }
         }
         _targetPos = _wayPoints[waypointIndex].position;
-        _navAgent.SetDestination(_targetPos);
+        // A stopped vehicle's agent is off; CheckInFront sets the destination when it is back on.
+        if (_navAgent.enabled)
+            _navAgent.SetDestination(_targetPos);
     }
 }

@@ -31,11 +31,16 @@ public class HintSystem : MonoBehaviour
         else
         {
             // Only this component is removed here; the Awake subscription below still runs for the
-            // duplicate.
+            // duplicate, and OnDestroy takes it back.
             Destroy(this);
         }
 
         TaskObject.OnTaskCompleted += TaskCompleted;
+    }
+
+    private void OnDestroy()
+    {
+        TaskObject.OnTaskCompleted -= TaskCompleted;
     }
 
     private void Start()

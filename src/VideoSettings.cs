@@ -32,8 +32,9 @@ public class VideoSettings : MonoBehaviour
         int _qualityIndex = QualitySettings.GetQualityLevel();
         _dropdownQuality.value = _qualityIndex;
 
-        // Set resolution and load resolution list. Only 60 Hz resolutions are listed.
-        Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, _isFullscreen);
+        // Set resolution and load resolution list. Only 60 Hz resolutions are listed. The window's
+        // own size is kept; the display's would replace a smaller window chosen earlier.
+        Screen.SetResolution(Screen.width, Screen.height, _isFullscreen);
         // Any mode whose refresh rate is not exactly 60 is dropped; on displays without a 60 Hz
         // mode the list stays empty and the dropdown gets no options.
         resolutions = Screen.resolutions.Where(r => r.refreshRate == 60).ToArray();
@@ -48,7 +49,7 @@ public class VideoSettings : MonoBehaviour
             _dropdownResolution.options.Add(new Dropdown.OptionData());
             _dropdownResolution.options[i].text = option;
 
-            if(resolutions[i].width == Screen.currentResolution.width && resolutions[i].height == Screen.currentResolution.height)
+            if(resolutions[i].width == Screen.width && resolutions[i].height == Screen.height)
             {
                 // If several refresh rates share a size the last match wins; if none match, the
                 // dropdown keeps its prior value.
