@@ -55,9 +55,9 @@ public class CarNavMesh : MonoBehaviour
 
 
 		Physics.Raycast(transform.position, Vector3.down, out RaycastHit hit, 5);
-		var rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
-		var rotation2 = Quaternion.LookRotation(transform.forward);
-		transform.rotation = Quaternion.Lerp(transform.rotation, rotation * rotation2, 0.25f);
+		var groundRotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
+		var forwardRotation = Quaternion.LookRotation(transform.forward);
+		transform.rotation = Quaternion.Lerp(transform.rotation, groundRotation * forwardRotation, 0.25f);
 
 	}
 

@@ -431,8 +431,8 @@ public class DialogueManager : MonoBehaviour
 
         UIManager.Instance.UpdateSideButtonsState(true);
 
-        // The hint stays for 15 s, or closes early once the selected task becomes valid for a
-        // hint, unless taskHint is false.
+        // The hint stays for 15 s, or closes early once the selected task no longer needs a hint,
+        // unless taskHint is false.
         float timer = 15;
         while(timer >= 0)
         {
@@ -440,7 +440,7 @@ public class DialogueManager : MonoBehaviour
 
             timer -= Time.deltaTime;
 
-            if (HintSystem.Instance.IsTaskValidForHint(HintSystem.Instance.SelectedTask) && taskHint)
+            if (HintSystem.Instance.IsTaskInvalidForHint(HintSystem.Instance.SelectedTask) && taskHint)
             {
                 _smallTextPanelGO.SetActive(false);
                 timer = 0;

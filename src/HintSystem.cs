@@ -59,7 +59,7 @@ public class HintSystem : MonoBehaviour
         }
 
         // Jos tehtävä, jota on katselemassa, pitää valita täysin uusi.
-        if (IsTaskValidForHint(task))
+        if (IsTaskInvalidForHint(task))
         {
             task = GetTaskObject();
         }
@@ -113,7 +113,7 @@ public class HintSystem : MonoBehaviour
         return newTask;
     }
 
-    public bool IsTaskValidForHint(TaskObject task)
+    public bool IsTaskInvalidForHint(TaskObject task)
     {
         if (task == null || task.HasBeenAnsweredCorrectly || task.BluffObject)
             return true;

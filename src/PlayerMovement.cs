@@ -257,8 +257,8 @@ public class PlayerMovement : MonoBehaviour
 
         // Strength grows from 0 at the inner edge of the zone to 1 at the screen edge; outside the
         // zone it is 0, so movement stops.
-        Vector2 temp = new Vector2(Mathf.Clamp(x / _edgePos.x, 0, 1), Mathf.Clamp(y / _edgePos.y, 0, 1));
-        _moveDirection *= temp.magnitude;
+        Vector2 scrollStage = new Vector2(Mathf.Clamp(x / _edgePos.x, 0, 1), Mathf.Clamp(y / _edgePos.y, 0, 1));
+        _moveDirection *= scrollStage.magnitude;
     }
 
 }

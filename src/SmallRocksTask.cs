@@ -29,8 +29,8 @@ public class SmallRocksTask : TaskObject
 		foreach (var rock in rockList)
 		{
 			// Random.Range(0, 3) gives 0 to 2, so each rock appears with a two in three chance.
-			var b = Random.Range(0, 3) > 0 ? true : false;
-			rock.SetActive(b);
+			var randomBool = Random.Range(0, 3) > 0 ? true : false;
+			rock.SetActive(randomBool);
 			if (rock.activeSelf)
 			{
 				taskObjectList.Add(rock);

@@ -150,7 +150,7 @@ public class TaskObject : MonoBehaviour
 
     public bool MultipleTasks { get => multipleTasks; set => multipleTasks = value; }
 
-    public bool FlipObject1 { get => _checkFlip; set => _checkFlip = value; }
+    public bool CheckFlip { get => _checkFlip; set => _checkFlip = value; }
     #endregion
 
     private void OnValidate()
@@ -412,7 +412,7 @@ public class TaskObject : MonoBehaviour
             rb.gameObject.layer = 10;
         }
         // Once the object has settled, FlipObject will check whether it landed upright.
-        FlipObject1 = true;
+        CheckFlip = true;
     }
 
     public void FlipObject()
@@ -420,7 +420,7 @@ public class TaskObject : MonoBehaviour
         foreach (var rb in rigidbodys)
             Debug.DrawLine(rb.transform.position, rb.transform.position + (Vector3.down * 5), Color.red, 1);
 
-        if (FlipObject1)
+        if (CheckFlip)
         {
             Vector3 averageVelocity = Vector3.zero;
             for (int i = 0; i < rigidbodys.Length; i++)
@@ -433,7 +433,7 @@ public class TaskObject : MonoBehaviour
 
             if (averageVelocity.magnitude < 1)
             {
-                FlipObject1 = false;
+                CheckFlip = false;
                 // Set here so the freeze step below waits until the coroutine has run.
                 _flipObject = true;
                 StartCoroutine(FlipObjectCoroutine());
