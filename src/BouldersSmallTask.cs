@@ -6,7 +6,7 @@ using UnityEngine.Events;
 public class BouldersSmallTask : TaskObject
 {
     /// <summary>
-    /// Never set or read in the code shown.
+    /// Never set or read.
     /// </summary>
     bool dropped = false;
     void Start()

@@ -84,7 +84,7 @@ public class DrawObjectPositions : MonoBehaviour
             Transform loc = pickedLocations[i];
             int randObj = Random.Range(0, prefabObjects.Count);
 
-            GameObject obj = Instantiate(prefabObjects[randObj], loc.position, loc.rotation, transform);
+            Instantiate(prefabObjects[randObj], loc.position, loc.rotation, transform);
         }
     }
 }

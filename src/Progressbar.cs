@@ -58,7 +58,7 @@ public class Progressbar : MonoBehaviour
 
         for (int i = 0; i < preBlastCount; i++)
         {
-            GameObject handleInstance = Instantiate(handleObject, Vector3.zero, handleObject.transform.rotation, parentObject.transform) as GameObject;
+            GameObject handleInstance = Instantiate(handleObject, Vector3.zero, handleObject.transform.rotation, parentObject.transform);
             handleInstance.SetActive(true);
 
             RectTransform handleInstanceTransform = handleInstance.GetComponent<RectTransform>();
@@ -77,7 +77,7 @@ public class Progressbar : MonoBehaviour
 
         for (int i = 0; i < postBlastCount; i++)
         {
-            GameObject handleInstance = Instantiate(handleObject, Vector3.zero, handleObject.transform.rotation, parentObject.transform) as GameObject;
+            GameObject handleInstance = Instantiate(handleObject, Vector3.zero, handleObject.transform.rotation, parentObject.transform);
             handleInstance.SetActive(true);
 
             RectTransform handleInstanceTransform = handleInstance.GetComponent<RectTransform>();

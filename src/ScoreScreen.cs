@@ -93,7 +93,7 @@ public class ScoreScreen : MonoBehaviour
             {
                 _stars[i].SetActive(true);
                 // The denominator is fixed at 3 whatever the number of stars.
-                _scoreText.text = $"{i + 1}/{3}";
+                _scoreText.text = $"{i + 1}/3";
                 yield return new WaitForSeconds(0.5f);
             }
         }

@@ -450,8 +450,7 @@ public class TaskObject : MonoBehaviour
                 Vector3 eulerRotation = rb.rotation.eulerAngles;
 
                 // Force the X and Z axis to 0 degrees
-                Vector3 targetRotation = eulerRotation;
-                targetRotation = new Vector3(0f, eulerRotation.y, 0f);
+                Vector3 targetRotation = new Vector3(0f, eulerRotation.y, 0f);
 
                 // Rotate the object to the new Euler angles
                 rb.transform.rotation = Quaternion.RotateTowards(Quaternion.Euler(eulerRotation), Quaternion.Euler(targetRotation), 5);
@@ -489,7 +488,6 @@ public class TaskObject : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         foreach (var rb in rigidbodys)
         {
-            var rotation = rb.rotation;
             // A tilt of more than about 25 degrees from upright gets an upward kick before the
             // straightening starts.
             if (Vector3.Dot(rb.rotation * Vector3.up, Vector3.up) < 0.9f)

@@ -28,7 +28,7 @@ public class WikiPanel : MonoBehaviour
         // Titles lie below the origin (negative y), so negating gives a positive scroll. For
         // example, a title at -400 with _offset -20 gives 380.
         _targetPos.y = -_contentTitles[index].anchoredPosition.y + _offset;
-        _targetPos.y = Mathf.Clamp(_targetPos.y, 0f, _contentPanel.sizeDelta.y - _contentTitles[_contentTitles.Count - 1].sizeDelta.y);
+        _targetPos.y = Mathf.Clamp(_targetPos.y, 0f, _contentPanel.sizeDelta.y - titleHeight);
 
         _contentPanel.anchoredPosition = _targetPos;
     }
